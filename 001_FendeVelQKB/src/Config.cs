@@ -1,0 +1,105 @@
+using std;
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace FendeVel.QKB
+{
+	/// <summary>
+	/// Process-wide settings; the single instance holds a native lock created when the class is
+	/// first used.
+	/// </summary>
+	public class Config : IDisposable
+	{
+		private static Config _instance = new Config();
+		private unsafe Lock* _lock;
+
+		public enum Option : int
+		{
+			CompatVer = 0,
+			DefaultLocName = 1,
+			LibraryPath = 2,
+			QKBPath = 3
+		};
+
+		unsafe private Config()
+		{
+			_lock = null;
+			// Allocates 12 bytes for the native lock; lc() constructs it in place.
+			Lock* memory = (Lock*)Module1.@new(12u);
+			bool constructed = false;
+			Lock* created;
+			try
+			{
+				if (memory != null)
+				{
+					created = Module1.lc(memory);
+					constructed = true;
+				}
+				else
+				{
+					created = null;
+					constructed = true;
+				}
+			}
+			finally
+			{
+				// If construction throws, the raw memory is freed so it does not leak.
+				if (!constructed)
+				{
+					Module1.delete((void*)memory, 12u);
+				}
+			}
+
+			_lock = created;
+			GC.KeepAlive(this);
+		}
+
+		unsafe private void ReleaseLock()
+		{
+			Lock* toDelete;
+			Lock* current = _lock;
+			if (current != null)
+			{
+				toDelete = current;
+
+				// Destroys the lock before freeing its 12 bytes.
+				Module1.ld(toDelete);
+				Module1.delete((void*)toDelete, 12u);
+			}
+			GC.KeepAlive(this);
+		}
+
+		unsafe private void Lock()
+		{
+			Module1.le(_lock);
+			GC.KeepAlive(this);
+		}
+
+		unsafe private void Unlock()
+		{
+			Module1.lf(_lock);
+			GC.KeepAlive(this);
+		}
+
+		static private Config Instance => _instance;
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				ReleaseLock();
+				return;
+			}
+			ReleaseLock();
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

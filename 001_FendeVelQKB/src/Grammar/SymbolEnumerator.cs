@@ -1,0 +1,88 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace FendeVel.QKB.Grammar
+{
+	/// <summary>
+	/// Provides a managed enumerator for enumerating <see cref="ISymbol"/> objects. Each call to the <see cref="MoveNext"/> method increments the enumerator to the next symbol. If there are no further symbols, <see cref="MoveNext"/> returns <span class="keyword"><b><c>false</c></b></span>.<br></br><br></br>You can use a <span class="keyword">foreach</span> construct to enumerate the dictionary.
+	/// </summary>
+	
+
+	internal class SymbolEnumerator: IEnumerator<ISymbol>
+	{
+		/// <summary>
+		/// Gets the current <see cref="ISymbol"/> object in the enumeration.
+		/// </summary>
+		public virtual ISymbol Current
+		{
+			get {
+				var value = _syms[_index];
+			#if !NET40
+				GC.KeepAlive(this);
+			#endif
+				return value;
+			}
+		}
+		/// <summary>
+		/// Resets the enumerator to the first symbol.
+		/// </summary>
+		public virtual void Reset()
+		{
+			_index = -1;
+			_count = _syms.Count;
+		#if !NET40
+			GC.KeepAlive(this);
+		#endif
+		}
+		/// <summary>
+		/// Advances the enumerator to the next symbol.
+		/// </summary>
+		/// <returns><span class="keyword"><b><c>true</c></b></span> if there is another subsequent symbol; <span class="keyword"><b><c>false</c></b></span> if the end of the collection has been reached.</returns>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool MoveNext()
+		{
+			var index = _index;
+			var count = _count;
+			if (index >= (int)count)
+				return false;
+			int cursor = index + 1;
+			_index = cursor;
+			return cursor < (int)count;
+		}
+		internal SymbolEnumerator(ISymbols syms)
+		{
+			_syms = syms;
+		}
+		private ISymbols _syms;
+		private int _index;
+		private uint _count;
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+		}
+		#region IEnumerator Members
+
+		object IEnumerator.Current
+		{
+			get
+			{
+				return Current;
+			}
+		}
+
+		#endregion
+		
+		
+		#region IDisposable Members
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,198 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using FendeVel.QKB;
+using FendeVel.QKB.Grammar;
+
+namespace FendeVel.QKB.Grammar
+{
+	internal class _Grammar : _Library, IGrammar
+	{
+
+		public override string FriendlyName
+		{
+			get
+			{
+				string res;
+				// Saved libraries read their name from the catalogue, while new or unloaded ones
+				// use the local field; a missing catalogue entry throws here.
+				if (!New && IsLoaded())
+				{
+					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name;
+				}
+				else
+				{
+					res = _frName;
+				}
+				return (res == null) ? "" : res;
+			}
+		}
+
+		public override string Description
+		{
+			get
+			{
+				string res = null;
+				// Unlike the name and owner getters, a missing catalogue entry yields an empty
+				// string instead of throwing.
+				if (!New && IsLoaded())
+				{
+					ILibraryInfo info = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype);
+					if (info != null)
+						res = info.Description;
+				}
+				else
+				{
+					res = _description;
+				}
+				return (res == null) ? "" : res;
+			}
+		}
+
+		public override string Owner
+		{
+			get
+			{
+				string res;
+				if (!New && IsLoaded())
+				{
+					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner;
+				}
+				else
+				{
+					res = _owner;
+				}
+				return (res == null) ? "" : res;
+			}
+		}
+
+		#region IGrammar
+		public virtual IEnumerator<ISymbol> GetEnumerator()
+		{
+			IEnumerator<ISymbol> enumerator = Symbols.GetEnumerator();
+			// Keeps this grammar reachable until the symbols have been read, so finalization
+			// cannot release them mid-call.
+			GC.KeepAlive(this);
+			return enumerator;
+		}
+
+		public virtual ISymbol this[ICategory cat]
+		{
+			get
+			{
+				ISymbol result = Symbols[cat];
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public virtual ISymbol this[string abbr]
+		{
+			get
+			{
+				ISymbol result = Symbols[abbr];
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public virtual ISymbols Symbols
+		{
+			get
+			{
+				return _symbols;
+			}
+		}
+
+		public virtual ISymbols Terminals
+		{
+			get
+			{
+				return _terminals;
+			}
+		}
+
+		public virtual ISymbols Nonterminals
+		{
+			get
+			{
+				return _nonterminals;
+			}
+		}
+		#endregion IGrammar
+
+		#region privates
+
+		internal _Grammar(ISession session, string name, ILocale loc) : base(session, name, loc, LibraryType.Grammar)
+		{
+			bool constructed = false;
+			// If building the symbol views throws, the base part is disposed before the exception
+			// leaves the constructor.
+			try
+			{
+				_symbols = new _Symbols(this);
+				// Terminals and nonterminals are filtered views over the one symbol set, not
+				// separate copies.
+				_terminals = new FilteredSymbols(_symbols, new TerminalFilter());
+				_nonterminals = new FilteredSymbols(_symbols, new NonterminalFilter());
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+					base.Dispose(true);
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				// Base disposal runs even if releasing members throws.
+				try
+				{
+					ReleaseMembers();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+
+		private void ReleaseMembers()
+		{
+			_symbols = null;
+			_terminals = null;
+			_nonterminals = null;
+			_owner = null;
+			_description = null;
+			_frName = null;
+		}
+
+		internal override bool CanLoad()
+		{
+			IsLoaded();
+			return true;
+		}
+		#endregion
+
+		#region IEnumerable
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
+		#endregion IEnumerable
+
+		private ISymbols _symbols;
+		private ISymbols _terminals;
+		private ISymbols _nonterminals;
+		private string _owner, _description, _frName;
+	}
+
+}

@@ -1,0 +1,335 @@
+using std;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace FendeVel.QKB
+{
+	//
+	// Represents a file in the vault
+	//
+
+	internal class VaultFile
+	{
+		private string _name;
+		private string _path;
+		private int _type;
+		private string _shortFile;
+		private string _localeISO;
+
+		public VaultFile(string name, string path, int type, string shortFile, string localeISO)
+		{
+			_name = name;
+			_path = path;
+			_type = type;
+			_shortFile = shortFile;
+			_localeISO = localeISO;
+		}
+
+		public override string ToString()
+		{
+			return _name;
+		}
+
+		public string Name => _name;
+		public string Path => _path;
+		public int Type => _type;
+		public string ShortFile => _shortFile;
+		public string LocaleISO => _localeISO;
+	}
+
+	internal partial class Vault :
+		IDisposable
+	{
+		/// <summary>
+		/// Raised for vault file changes when change events are enabled.
+		/// </summary>
+		public VaultFileEventHandler Changed;
+		private Mutex _mutex;
+		private unsafe DfvVault* _vault;
+		private FileSystemWatcher _fsw;
+		private IDictionary<string, DateTime> _lastNotified;
+		private IDictionary<int, IList<VaultFile>> _cache;
+		private BackgroundWorker _monitor;
+		private bool _changedEventsEnabled;
+		private string _path;
+
+		/// <summary>
+		/// Runs at most one background refresh at a time; changes that arrive while one is busy are
+		/// dropped.
+		/// </summary>
+		public void OnChanged(object o, FileSystemEventArgs e)
+		{
+			bool enabled = _changedEventsEnabled;
+			if (enabled)
+			{
+				if (_monitor.IsBusy)
+				{
+					GC.KeepAlive(this);
+					return;
+				}
+				try
+				{
+					_monitor.RunWorkerAsync(e);
+				}
+				catch (InvalidOperationException)
+				{
+					return;
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>
+		/// Reported under the old name, with the folder taken by cutting the old name out of the
+		/// old full path, e.g. "c:\v\a.qkb" with name "a.qkb" gives "c:\v\".
+		/// </summary>
+		public void OnRenamed(object o, RenamedEventArgs e)
+		{
+			var file_src = e.OldFullPath.Replace(e.OldName, "");
+			var args = new FileSystemEventArgs(e.ChangeType, file_src, e.OldName);
+			OnChanged(o, args);
+		}
+
+		/// <summary>
+		/// The final true forces each of the six library kinds for the locale to be read again.
+		/// </summary>
+		public void Refresh(string localeISO)
+		{
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Chopper, true);
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Grammar, true);
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Phonetx, true);
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Regex, true);
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Scheme, true);
+			GetObjects(localeISO, QbjectType.Library, LibraryType.Vocab, true);
+			GC.KeepAlive(this);
+		}
+
+		public bool ChangedEventsEnabled
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get { return _changedEventsEnabled; }
+			[param: MarshalAs(UnmanagedType.U1)]
+			set { _changedEventsEnabled = value; }
+		}
+
+
+		// ==================== Internal methods
+
+		internal static int ConvertQKBTypeToVaultType(QbjectType type, QbjectSubtype subtype)
+		{
+			if (type == QbjectType.Library)
+			{
+				if (subtype == LibraryType.Chopper)
+				{
+					return 8;
+				}
+				if (subtype == LibraryType.Grammar)
+				{
+					return 9;
+				}
+				if (subtype == LibraryType.Phonetx)
+				{
+					return 10;
+				}
+				if (subtype == LibraryType.Regex)
+				{
+					return 11;
+				}
+				if (subtype == LibraryType.Scheme)
+				{
+					return 12;
+				}
+				if (subtype == LibraryType.Vocab)
+				{
+					return 13;
+				}
+				throw new QKBException("Unknown QKB library type!");
+			}
+			throw new QKBException("Unknown QKB object type!");
+		}
+
+		internal static QbjectType ConvertVaultTypeToQKBType(int type)
+		{
+			// Shifting by 8 means vault types 8 to 13 fall into cases 0 to 5.
+			switch (type - 8)
+			{
+				case 1:
+				case 2:
+				case 3:
+				case 4:
+				case 5:
+				case 0:
+					return QbjectType.Library;
+				default:
+					throw new QKBException("Unsupported vault type!");
+			}
+		}
+
+		internal static QbjectSubtype ConvertVaultTypeToQKBSubtype(int type)
+		{
+			switch (type - 8)
+			{
+				case 0:
+					return LibraryType.Chopper;
+				case 1:
+					return LibraryType.Grammar;
+				case 2:
+					return LibraryType.Phonetx;
+				case 3:
+					return LibraryType.Regex;
+				case 4:
+					return LibraryType.Scheme;
+				case 5:
+					return LibraryType.Vocab;
+				default:
+					throw new QKBException("Unsupported vault type!");
+			}
+		}
+
+		/// <summary>
+		/// Vocab prefers .qkv then .bfv; other libraries prefer .qkb then .bfd. If neither exists,
+		/// the .qkv or .qkb name is returned for a file that does not exist yet.
+		/// </summary>
+		internal string DeterminePathName(string fileName, QbjectType type, QbjectSubtype subtype)
+		{
+			string path = "";
+			if (type == QbjectType.Library)
+			{
+				path += DeterminePathNameWithoutFileName(QbjectType.Library, subtype) + Path.DirectorySeparatorChar + fileName;
+				if (subtype == LibraryType.Vocab)
+				{
+					if (File.Exists(path + ".qkv"))
+					{
+						var result = path + ".qkv";
+						GC.KeepAlive(this);
+						return result;
+					}
+					else
+					{
+						if (File.Exists(path + ".bfv"))
+						{
+							var result = path + ".bfv";
+							GC.KeepAlive(this);
+							return result;
+						}
+						else
+						{
+							var result = path + ".qkv";
+							GC.KeepAlive(this);
+							return result;
+						}
+					}
+				}
+				else
+				{
+					if (File.Exists(path + ".qkb"))
+					{
+						var result = path + ".qkb";
+						GC.KeepAlive(this);
+						return result;
+					}
+					else
+					{
+						if (File.Exists(path + ".bfd"))
+						{
+							var result = path + ".bfd";
+							GC.KeepAlive(this);
+							return result;
+						}
+						else
+						{
+							var result = path + ".qkb";
+							GC.KeepAlive(this);
+							return result;
+						}
+					}
+				}
+			}
+			throw new QKBException("Unknown QKB object type!");
+		}
+
+		/// <summary>
+		/// Returns the vault root plus the kind's folder, e.g. root "d" and Regex give "d" +
+		/// separator + "regexlib".
+		/// </summary>
+		internal string DeterminePathNameWithoutFileName(QbjectType type, QbjectSubtype subtype)
+		{
+			string subpath;
+			string path = _path;
+			if (type == QbjectType.Library)
+			{
+				if (subtype == LibraryType.Chopper)
+					subpath = "chopinfo";
+				else if (subtype == LibraryType.Grammar)
+					subpath = "grammar";
+				else if (subtype == LibraryType.Phonetx)
+					subpath = "phonetx";
+				else if (subtype == LibraryType.Regex)
+					subpath = "regexlib";
+				else if (subtype == LibraryType.Scheme)
+					subpath = "scheme";
+				else if (subtype == LibraryType.Vocab)
+					subpath = "vocab";
+				else
+					throw new QKBException("Unknown QKB library type!");
+				path += Path.DirectorySeparatorChar + subpath;
+				GC.KeepAlive(this);
+				return path;
+			}
+			throw new QKBException("Unknown QKB object type!");
+		}
+
+		/// <summary>
+		/// Replaces the extension anywhere in the name, not just at the end, so "x.qkb.bak" becomes
+		/// "x.bak".
+		/// </summary>
+		private string RemoveEncryptedExtension(string fileName)
+		{
+			string name = fileName.Replace(".bfd", "");
+			name = name.Replace(".bfv", "");
+			name = name.Replace(".qkb", "");
+			name = name.Replace(".qkv", "");
+			GC.KeepAlive(this);
+			return name;
+		}
+
+		/// <summary>
+		/// A null list gives an empty result; matching on the locale code is exact and
+		/// case-sensitive.
+		/// </summary>
+		private IList<VaultFile> FilterByLocale(IList<VaultFile> files, string localeISO)
+		{
+			IList<VaultFile> matched = new List<VaultFile>();
+			if (files != null)
+			{
+				foreach (VaultFile file in files)
+				{
+					if (file.LocaleISO == localeISO)
+						matched.Add(file);
+				}
+			}
+			GC.KeepAlive(this);
+			return matched;
+		}
+
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				pl();
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using std;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace FendeVel.QKB
+{
+	internal partial class _Datatype :
+		_Qbject,
+		IDatatype
+	{
+		/// <summary>
+		/// Datatypes count as always loaded, so Reload never unloads them and the load hooks do
+		/// nothing.
+		/// </summary>
+		private uint _index;
+		private unsafe df_lock* _lock;
+
+		public override void Save()
+		{
+		}
+
+		internal uint Index
+		{
+			get { return _index; }
+			set { _index = value; }
+		}
+
+		internal unsafe df_lock* Lock => _lock;
+
+		internal override void Unload()
+		{
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal override bool CanLoad()
+		{
+			return true;
+		}
+
+		internal override void Create()
+		{
+		}
+
+		internal override void Load()
+		{
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal override bool IsLoaded()
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// pp() runs on both paths, and finally makes sure the base dispose still happens if it
+		/// throws.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				try
+				{
+					pp();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+				return;
+			}
+			try
+			{
+				pp();
+			}
+			finally
+			{
+				base.Dispose(false);
+			}
+
+		}
+	}
+}

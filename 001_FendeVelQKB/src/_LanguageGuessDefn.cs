@@ -1,0 +1,60 @@
+namespace FendeVel.QKB
+{
+	using System.Runtime;
+	using System.Runtime.InteropServices;
+	using System.Runtime.CompilerServices;
+	using System.Runtime.ExceptionServices;
+	using System.Security.Permissions;
+	
+	using QKBC;
+	using std;
+	
+	/// <summary>
+	/// LanguageGuess definition. Load, Create, Unload and Save do nothing, and CanLoad is always
+	/// true, so factory Get always caches it.
+	/// </summary>
+	internal class _LanguageGuessDefn : _Definition, ILanguageGuessDefn
+	{
+		public override void Save() { }
+		
+		internal _LanguageGuessDefn(ISession session, string name, ILocale loc) : base(session, name, loc, DefinitionType.LanguageGuess)
+			{ }
+		
+		internal override void Unload()
+		{ }
+		
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal override bool CanLoad()
+		{
+			return true;
+		}
+		
+		internal override void Create()
+		{ }
+		
+		internal override void Load()
+		{ }
+		
+		/// <summary>
+		/// The return inside try still runs the finally, so base.Dispose(true) is always reached.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if(A_0)
+			{
+				try
+				{
+					return;
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			base.Dispose(false);
+		}
+		
+		
+	}
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using std;
+
+namespace FendeVel.QKB
+{
+	internal partial class _Session :
+		ISession
+	{
+		private IConnection _connection;
+		private string _address;
+		private ILocale _active;
+		private IQKB _qkb;
+		private bool _edit;
+		private unsafe df_session* _h;
+		private unsafe BlueFusionSingleton* _singleton;
+		private QbjectFactory _factory;
+		private Vault _vault;
+
+		public virtual bool IsEdit => _edit;
+
+		/// <summary>
+		/// Created on first read and cached, so every caller of one session shares the same QKB
+		/// object.
+		/// </summary>
+		public virtual IQKB QKB
+		{
+			get
+			{
+				if (_qkb == null)
+					_qkb = new _QKB(this, _vault);
+				return _qkb;
+			}
+		}
+
+		public virtual ILocale ActiveLocale
+		{
+			get { return _active; }
+			set { _active = value; }
+		}
+
+		public virtual IConnection Connection => _connection;
+		public QbjectFactory Factory => _factory;
+		public unsafe df_session* H => _h;
+
+		private void Release()
+		{
+			pd();
+		}
+
+		internal unsafe BlueFusionSingleton* EngineSingleton => _singleton;
+
+		/// <summary>
+		/// Both the disposing and finalizing paths end up in pd(); only the route differs.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				Release();
+				return;
+			}
+			pd();
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+			// Keeps the session reachable until disposal has fully run.
+			GC.KeepAlive(this);
+		}
+	}
+}
