@@ -3,7 +3,6 @@ namespace FendeVel.QKB
 	using System.Runtime;
 	using System.Security.Permissions;
 	
-	using std;
 	
 	/// <summary>
 	/// Shared Chopper kind instance, with ID 0 and QKBEnum 0.

@@ -1,4 +1,3 @@
-using std;
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
@@ -83,6 +82,41 @@ namespace FendeVel.QKB
 		}
 
 		static private Config Instance => _instance;
+
+		private System.Collections.Generic.IDictionary<Option, string> _values = new System.Collections.Generic.Dictionary<Option, string>();
+
+		/// <summary>
+		/// The value held for the option, or null when none was set.
+		/// </summary>
+		public static string Get(Option option)
+		{
+			Config config = Instance;
+			config.Lock();
+			try
+			{
+				string value;
+				config._values.TryGetValue(option, out value);
+				return value;
+			}
+			finally
+			{
+				config.Unlock();
+			}
+		}
+
+		public static void Set(Option option, string value)
+		{
+			Config config = Instance;
+			config.Lock();
+			try
+			{
+				config._values[option] = value;
+			}
+			finally
+			{
+				config.Unlock();
+			}
+		}
 
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)

@@ -3,7 +3,6 @@ namespace FendeVel.QKB
 	using System.Runtime;
 	using System.Security.Permissions;
 	
-	using std;
 	
 	/// <summary>
 	/// Shared Gender kind instance, with ID 2 and QKBEnum 2.

@@ -3,7 +3,6 @@ namespace FendeVel.QKB
 	using System.Runtime;
 	using System.Security.Permissions;
 	
-	using std;
 	
 	/// <summary>
 	/// Shared Grammar kind instance, with ID 1 and QKBEnum 1.

@@ -3,7 +3,6 @@ namespace FendeVel.QKB
 	using System.Runtime;
 	using System.Security.Permissions;
 	
-	using std;
 	
 	/// <summary>
 	/// Shared Identification kind instance, with ID 3 and QKBEnum 3.

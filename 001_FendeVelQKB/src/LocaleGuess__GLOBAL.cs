@@ -3,7 +3,6 @@ namespace FendeVel.QKB
 	using System.Runtime;
 	using System.Security.Permissions;
 	
-	using std;
 	
 	/// <summary>
 	/// Shared LocaleGuess kind instance, with ID 5 and QKBEnum 5.

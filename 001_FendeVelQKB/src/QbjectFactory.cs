@@ -5,7 +5,6 @@ namespace FendeVel.QKB
 	using System.Collections;
 	using System.Collections.Generic;
 	
-	using std;
 	
 	using FendeVel.QKB.Chopper;
 	using FendeVel.QKB.Grammar;

@@ -1,4 +1,3 @@
-using std;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -107,6 +106,30 @@ namespace FendeVel.QKB
 			GetObjects(localeISO, QbjectType.Library, LibraryType.Scheme, true);
 			GetObjects(localeISO, QbjectType.Library, LibraryType.Vocab, true);
 			GC.KeepAlive(this);
+		}
+
+		internal unsafe Vault(string address)
+		{
+			_path = address;
+			_vault = null;
+			_changedEventsEnabled = false;
+			_mutex = new Mutex();
+			_lastNotified = new Dictionary<string, DateTime>();
+			_cache = new Dictionary<int, IList<VaultFile>>();
+		}
+
+		internal IList<VaultFile> GetObjects(string localeISO, QbjectType type, QbjectSubtype subtype, [MarshalAs(UnmanagedType.U1)] bool refresh)
+		{
+			throw new NotImplementedException();
+		}
+
+		/// <summary>
+		/// Releases the cache and the lock that guards it.
+		/// </summary>
+		private void pl()
+		{
+			_cache = null;
+			_mutex.Dispose();
 		}
 
 		public bool ChangedEventsEnabled

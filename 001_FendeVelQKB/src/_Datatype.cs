@@ -1,4 +1,3 @@
-using std;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
@@ -26,6 +25,19 @@ namespace FendeVel.QKB
 		}
 
 		internal unsafe df_lock* Lock => _lock;
+
+		public virtual string Example => throw new System.NotImplementedException();
+
+		internal unsafe _Datatype(ISession session, string name, ILocale locale) : base(session, name, locale, QbjectType.Datatype, null)
+		{
+			_index = uint.MaxValue;
+			_lock = null;
+		}
+
+		private unsafe void pp()
+		{
+			_lock = null;
+		}
 
 		internal override void Unload()
 		{

@@ -7,8 +7,6 @@ namespace FendeVel.QKB
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
 
-	using QKBC;
-	using std;
 	
 	internal abstract partial class _Definition : _Qbject, IDefinition
 	{
@@ -32,9 +30,34 @@ namespace FendeVel.QKB
 		
 		protected abstract uint GetDatatypeIndex();
 		
+		public virtual IDatatype Datatype
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+		
+		/// <summary>
+		/// The one lookup behind every kind's GetDatatypeIndex.
+		/// </summary>
+		protected uint LookupDatatypeIndex()
+		{
+			throw new System.NotImplementedException();
+		}
+		
+		protected unsafe _Definition(ISession session, string name, ILocale locale, DefinitionType type) : base(session, name, locale, QbjectType.Definition, type)
+		{
+			this._index = uint.MaxValue;
+			this._lock = null;
+		}
+		
 		protected unsafe df_lock* Lock
 		{
 			get { return this._lock; }
+		}
+		
+		private unsafe void ps()
+		{
+			this._index = uint.MaxValue;
+			this._lock = null;
 		}
 		
 		

@@ -5,7 +5,6 @@ namespace FendeVel.QKB
 	using System.Runtime.InteropServices;
 	using System.Security.Permissions;
 
-	using std;
 	
 	/// <summary>
 	/// Names one definition kind. ID is its public number and QKBEnum the matching native value;
@@ -30,6 +29,13 @@ namespace FendeVel.QKB
 		internal int QKBEnum
 		{
 			get { return this._qkbEnum; }
+		}
+		
+		internal _DefinitionType(string name, int id, int qkbEnum)
+		{
+			this._name = name;
+			this._id = id;
+			this._qkbEnum = qkbEnum;
 		}
 		
 		/// <summary>

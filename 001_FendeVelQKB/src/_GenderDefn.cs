@@ -6,8 +6,6 @@ namespace FendeVel.QKB
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
 	
-	using QKBC;
-	using std;
 	
 	/// <summary>
 	/// Gender definition. Load, Create, Unload and Save do nothing, and CanLoad is always true, so
@@ -34,6 +32,11 @@ namespace FendeVel.QKB
 		
 		internal override void Load()
 		{ }
+		
+		protected override uint GetDatatypeIndex()
+		{
+			return this.LookupDatatypeIndex();
+		}
 		
 		/// <summary>
 		/// The return inside try still runs the finally, so base.Dispose(true) is always reached.

@@ -7,23 +7,37 @@ namespace FendeVel.QKB
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
 
-	using QKBC;
-	using std;
 	
 	internal abstract partial class _Library : _Qbject, ILibrary
 	{
 		
 		
-		public abstract string FriendlyName
-		{ get; set; }
+		public virtual string FriendlyName
+		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 
-		public abstract override string Description
-		{ get; set; }
+		public override string Description
+		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 
-		public abstract string Owner
-		{ get; set; }
+		public virtual string Owner
+		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		
-		public abstract void SaveAs(string path, string name, string frName, string desc);
+		public virtual void SaveAs(string path, string name, string frName, string desc)
+		{ throw new NotImplementedException(); }
+		
+		public override void Save()
+		{ throw new NotImplementedException(); }
+		
+		internal override void Load()
+		{ throw new NotImplementedException(); }
+		
+		internal override void Create()
+		{ throw new NotImplementedException(); }
+		
+		internal override void Unload()
+		{ throw new NotImplementedException(); }
+		
+		public virtual void Lock()
+		{ throw new NotImplementedException(); }
 		
 		/// <summary>
 		/// Counts outstanding holders of the file lock. The lock pointer is cleared when the count
@@ -94,6 +108,15 @@ namespace FendeVel.QKB
 		protected unsafe df_lock* FileLock
 		{
 			get { return this._lock; }
+		}
+		
+		/// <summary>
+		/// Drops every lock reference; the library holds nothing else of its own.
+		/// </summary>
+		private unsafe void qf()
+		{
+			this._lockRefs = 0;
+			this._lock = null;
 		}
 		
 		

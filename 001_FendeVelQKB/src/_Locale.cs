@@ -60,6 +60,9 @@ internal partial class _Locale : ILocale
   /// </summary>
   public virtual ILocale Grandparent { get { ILocale parent = Parent; if (parent == null) return null; ILocale grandparent = parent.Parent; GC.KeepAlive (this); return grandparent; } }
 
+  public virtual string Description { get { throw new System.NotImplementedException(); } }
+  public virtual ILocale Parent { get { throw new System.NotImplementedException(); } }
+  public virtual ILocale Stepparent { get { throw new System.NotImplementedException(); } }
   public virtual IQKB QKB { get { return _qkb; } }
   public virtual ISession Session { get { ISession session = _qkb.Session; GC.KeepAlive (this); return session; } }
 
@@ -91,6 +94,11 @@ internal partial class _Locale : ILocale
     ;
     GC.KeepAlive (this);
     return datatype;
+  }
+
+  public virtual IList<IDatatype> GetDatatypes ([MarshalAs (UnmanagedType.U1)] bool inherit)
+  {
+    throw new System.NotImplementedException();
   }
 
   public virtual IDefinition CreateDefinition (string name, DefinitionType type)
@@ -293,6 +301,25 @@ internal partial class _Locale : ILocale
   /// <summary>
   /// Fields are set before Load because Load runs against this instance's name and knowledge base.
   /// </summary>
+  private void Load (string isoName, [MarshalAs (UnmanagedType.U1)] bool reload)
+  {
+    throw new System.NotImplementedException();
+  }
+
+  internal uint GetDefinitionCount (DefinitionType dt)
+  {
+    throw new System.NotImplementedException();
+  }
+
+  internal string GetDefinitionName (DefinitionType dt, uint index)
+  {
+    throw new System.NotImplementedException();
+  }
+
+  private void rv()
+  {
+  }
+
   internal _Locale (IQKB qkb, string isoName)
   {
     _partial = true;

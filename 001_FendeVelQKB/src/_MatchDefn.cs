@@ -6,8 +6,6 @@ namespace FendeVel.QKB
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
 	
-	using QKBC;
-	using std;
 	
 	/// <summary>
 	/// Match definition. Load, Create, Unload and Save do nothing, and CanLoad is always true, so
@@ -19,6 +17,11 @@ namespace FendeVel.QKB
 		
 		internal _MatchDefn(ISession session, string name, ILocale loc) : base(session, name, loc, DefinitionType.Match)
 			{ }
+		
+		public virtual string Matchcode(string input, uint sens)
+		{
+			throw new System.NotImplementedException();
+		}
 		
 		internal override void Unload()
 		{ }
@@ -34,6 +37,11 @@ namespace FendeVel.QKB
 		
 		internal override void Load()
 		{ }
+		
+		protected override uint GetDatatypeIndex()
+		{
+			return this.LookupDatatypeIndex();
+		}
 		
 		/// <summary>
 		/// The return inside try still runs the finally, so base.Dispose(true) is always reached.

@@ -8,8 +8,6 @@ namespace FendeVel.QKB
 	using System.Collections;
 	using System.Collections.Generic;
 
-	using QKBC;
-	using std;
 	
 	using FendeVel.QKB.Chopper;
 	
@@ -29,6 +27,39 @@ namespace FendeVel.QKB
 				GC.KeepAlive(this);
 				return foo;
 			}
+			set
+			{
+				Config.Set(Config.Option.DefaultLocName, value);
+			}
+		}
+		
+		/// <summary>
+		/// Upper case by the invariant culture, so the result does not depend on the machine's
+		/// culture.
+		/// </summary>
+		public virtual string GenericUppercase(string input)
+		{
+			return input.ToUpperInvariant();
+		}
+		
+		public virtual IList<ILocaleInfo> GetAvailableLocaleInfo()
+		{
+			throw new NotImplementedException();
+		}
+		
+		public virtual IList<ILibraryInfo> GetAvailableLibraryInfo(string locale, LibraryType type, [MarshalAs(UnmanagedType.U1)] bool inherit)
+		{
+			throw new NotImplementedException();
+		}
+		
+		public virtual ILibraryInfo GetAvailableLibraryInfoFor(string filename, LibraryType type)
+		{
+			throw new NotImplementedException();
+		}
+		
+		public virtual IQKB.CheckNameResult CheckLibraryName(string name, LibraryType type)
+		{
+			throw new NotImplementedException();
 		}
 		
 		/// <summary>

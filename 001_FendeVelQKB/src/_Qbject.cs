@@ -1,4 +1,3 @@
-using std;
 using System;
 using System.Runtime.InteropServices;
 
@@ -37,7 +36,7 @@ namespace FendeVel.QKB
 			{
 				return _description;
 			}
-			protected set
+			set
 			{
 				_description = value;
 			}

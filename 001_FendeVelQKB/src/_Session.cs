@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using std;
 
 namespace FendeVel.QKB
 {
@@ -44,9 +43,38 @@ namespace FendeVel.QKB
 		public QbjectFactory Factory => _factory;
 		public unsafe df_session* H => _h;
 
+		internal unsafe _Session(IConnection connection, string address, Vault vault, [MarshalAs(UnmanagedType.U1)] bool edit)
+		{
+			_connection = connection;
+			_address = address;
+			_vault = vault;
+			_edit = edit;
+			_active = null;
+			_qkb = null;
+			_h = null;
+			_singleton = null;
+			_factory = new QbjectFactory(this);
+		}
+
 		private void Release()
 		{
 			pd();
+		}
+
+		/// <summary>
+		/// Releases the object cache and the knowledge base view; the vault belongs to the
+		/// connection and stays.
+		/// </summary>
+		private void pd()
+		{
+			if (_factory != null)
+				_factory.Dispose();
+			if (_qkb != null)
+				_qkb.Dispose();
+			_factory = null;
+			_qkb = null;
+			_active = null;
+			GC.KeepAlive(this);
 		}
 
 		internal unsafe BlueFusionSingleton* EngineSingleton => _singleton;

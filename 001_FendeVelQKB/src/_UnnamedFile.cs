@@ -7,16 +7,15 @@ using System.Collections.Generic;
 /// Top-level kinds a factory lookup is keyed by, alongside locale, subtype and name.
 /// </summary>
 public enum QbjectType { Library, Definition, Datatype };
-/// <summary>
-/// GetDefinitions without a type visits these in the declared order, so reordering changes its
-/// result order.
-/// </summary>
-public enum DefinitionType { Case, Extraction, Gender, Identification, LanguageGuess, LocaleGuess, Match, Pattern, Parse, Standardization };
-/// <summary>
-/// UNKNOWN is the value for a library whose type is not one of the listed kinds.
-/// </summary>
-public enum LibraryType { APP, CLF, DG, GEO, GEO1, GEO2, GRAM, RGX, RPT, RUL, SYN, VOC, UNKNOWN };
-public enum QbjectSubtype { VocabDeclarer, VocabDeclaree, VocabRooted, VocabDelegated, None };
+public interface ICaseDefn : IDefinition { }
+public interface IExtractionDefn : IDefinition { }
+public interface IGenderDefn : IDefinition { }
+public interface IIdentificationDefn : IDefinition { }
+public interface ILanguageGuessDefn : IDefinition { }
+public interface ILocaleGuessDefn : IDefinition { }
+public interface IParseDefn : IDefinition { }
+public interface IPatternDefn : IDefinition { }
+public interface IStandardizationDefn : IDefinition { }
 }
 namespace FendeVel.QKB.Chopper {
 using System;
@@ -114,6 +113,10 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Collections.Generic;
+/// <summary>
+/// How strongly a rule is preferred over the other rules of its symbol, from least to most.
+/// </summary>
+public enum Priority { VeryLow, Low, Medium, High, VeryHigh }
 /// <summary>
 /// A grammar library enumerates its symbols and finds them by name or category.
 /// </summary>

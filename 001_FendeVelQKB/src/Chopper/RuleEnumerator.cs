@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FendeVel.Foundation.Text;
 
 namespace FendeVel.QKB.Chopper
 {

@@ -6,8 +6,6 @@ namespace FendeVel.QKB.Chopper
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
 
-	using QKBC;
-	using std;
 	
 	internal class _Chopper : _Library, IChopper
 	{
@@ -116,6 +114,11 @@ namespace FendeVel.QKB.Chopper
 		{
 			get { return this._rules; }
 			
+		}
+		
+		public virtual System.Collections.Generic.IList<string> Chop(string input)
+		{
+			throw new System.NotImplementedException();
 		}
 		
 		/// <summary>

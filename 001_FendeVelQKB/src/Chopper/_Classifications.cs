@@ -29,6 +29,17 @@ namespace FendeVel.QKB.Chopper
 		}
 
 
+		public virtual IClassification this[int index]
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+
+		public virtual uint Count
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+
+
 		/// <summary>
 		/// Dispose() calls Dispose(true)
 		/// </summary>

@@ -1,5 +1,4 @@
 using System;
-using FendeVel.Foundation;
 
 namespace FendeVel.QKB.Chopper
 {
@@ -27,6 +26,17 @@ namespace FendeVel.QKB.Chopper
 		internal _Operations(IChopper chopper)
 		{
 			this._chopper = chopper;
+		}
+
+
+		public virtual IOperation this[int index]
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+
+		public virtual uint Count
+		{
+			get { throw new System.NotImplementedException(); }
 		}
 
 

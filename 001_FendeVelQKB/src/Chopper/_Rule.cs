@@ -1,6 +1,4 @@
 using System;
-using FendeVel.Foundation;
-using FendeVel.QKB.Char;
 using FendeVel.QKB.Vocab;
 
 namespace FendeVel.QKB.Chopper

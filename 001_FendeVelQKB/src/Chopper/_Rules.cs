@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FendeVel.Foundation;
-using FendeVel.QKB.Classification;
-using FendeVel.QKB.Operation;
 using FendeVel.QKB.Vocab;
 
 namespace FendeVel.QKB.Chopper
@@ -313,6 +310,39 @@ namespace FendeVel.QKB.Chopper
 			{
 				throw new IndexOutOfRangeException("Invalid index: " + index);
 			}
+		}
+
+
+		public virtual uint Count
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+
+		public virtual bool Enabled
+		{
+			get { throw new System.NotImplementedException(); }
+			set { throw new System.NotImplementedException(); }
+		}
+
+		public virtual string InitFlags
+		{
+			get { throw new System.NotImplementedException(); }
+			set { throw new System.NotImplementedException(); }
+		}
+
+		public virtual void Clear()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public virtual void Add(IRule rule)
+		{
+			throw new System.NotImplementedException();
+		}
+
+		private IList<IRule> Rules
+		{
+			get { throw new System.NotImplementedException(); }
 		}
 
 

@@ -1,6 +1,4 @@
 using System;
-using FendeVel.Foundation;
-using FendeVel.QKB.Vocab.Inducer;
 
 namespace FendeVel.QKB.Chopper
 {
@@ -51,6 +49,28 @@ namespace FendeVel.QKB.Chopper
 			{
 				return this._batchMode;
 			}
+			set
+			{
+				throw new System.NotImplementedException();
+			}
+		}
+
+		public virtual Metadata this[int index]
+		{
+			get { throw new System.NotImplementedException(); }
+			set { throw new System.NotImplementedException(); }
+		}
+
+		public virtual bool Enabled
+		{
+			get { throw new System.NotImplementedException(); }
+			set { throw new System.NotImplementedException(); }
+		}
+
+		public virtual bool UsingImplicitSep
+		{
+			get { throw new System.NotImplementedException(); }
+			set { throw new System.NotImplementedException(); }
 		}
 
 		/// <summary>

@@ -1,3 +1,5 @@
+using System.Runtime.InteropServices;
+using Lock = FendeVel.QKB.Lock;
 namespace CrtSupport {
   using System;
   using System.Collections;
@@ -97,4 +99,34 @@ public interface ICategory : IDisposable
   string Abbreviation { get; }
   string Name { get; }
 } // interface ICategory
+}
+/// <summary>
+/// The module's native glue: raw memory, and the thunks that build, destroy, lock and unlock a
+/// Lock kept in that memory through a GCHandle.
+/// </summary>
+internal static unsafe class Module1
+{
+  internal static void* @new(uint size) { return (void*)Marshal.AllocHGlobal((int)size); }
+  internal static void delete(void* memory, uint size) { Marshal.FreeHGlobal((System.IntPtr)memory); }
+  /// <summary>
+  /// Frees memory that the module allocated, such as a marshalled string.
+  /// </summary>
+  internal static void oo(void* memory) { Marshal.FreeHGlobal((System.IntPtr)memory); }
+  internal static Lock* lc(Lock* memory)
+  {
+    *(System.IntPtr*)memory = GCHandle.ToIntPtr(GCHandle.Alloc(new Lock()));
+    return memory;
+  }
+  /// <summary>
+  /// Destroys the lock and frees its handle; the memory itself is freed by delete.
+  /// </summary>
+  internal static void ld(Lock* memory)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(*(System.IntPtr*)memory);
+    ((Lock)handle.Target).Destroy();
+    handle.Free();
+  }
+  internal static void le(Lock* memory) { Target(memory).Lock_(); }
+  internal static void lf(Lock* memory) { Target(memory).Unlock_(); }
+  private static Lock Target(Lock* memory) { return (Lock)GCHandle.FromIntPtr(*(System.IntPtr*)memory).Target; }
 }

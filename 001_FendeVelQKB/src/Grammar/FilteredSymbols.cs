@@ -1,4 +1,3 @@
-using FendeVel.Foundation;
 using System;
 using System.Collections.Generic;
 

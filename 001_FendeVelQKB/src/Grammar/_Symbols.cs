@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FendeVel.Foundation;
 
 namespace FendeVel.QKB.Grammar
 {
@@ -92,6 +91,17 @@ namespace FendeVel.QKB.Grammar
 				int i = _symbols.Count;
 				return ((uint)(i));
 			}
+		}
+
+		internal void Refresh()
+		{
+			throw new System.NotImplementedException();
+		}
+
+		/// <seealso cref="ISymbols.Add(ICategory)"/>
+		public virtual ISymbol Add(ICategory category)
+		{
+			throw new System.NotImplementedException();
 		}
 
 		/// <seealso cref="ISymbols.Has(ICategory)"/>

@@ -43,7 +43,7 @@ namespace FendeVel.QKB.Phonetx
 				// new or unloaded one uses the cached _frName.
 				if(!this.New && this.IsLoaded())
 				{
-					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype).Name;
+					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Name;
 
 					// A null name from the library info falls through to the empty string. It does
 					// not fall back to _frName.
@@ -72,7 +72,7 @@ namespace FendeVel.QKB.Phonetx
 				{
                     // The info lookup may return null, so this is checked before reading
                     // Description.
-                    ILibraryInfo libInfo = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype);
+                    ILibraryInfo libInfo = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype);
                     if (libInfo != null)
                         tmp = libInfo.Description;
 				}
@@ -95,7 +95,7 @@ namespace FendeVel.QKB.Phonetx
 				// empty string.
 				if(!this.New && this.IsLoaded())
 				{
-					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype).Owner;
+					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Owner;
 				}
 				else
 				{
@@ -261,6 +261,16 @@ namespace FendeVel.QKB.Phonetx
 			this.Modified = true;
 			this.Prepared = false;
 			this.InvalidateEnumerators();
+		}
+
+		public virtual string Apply(string input)
+		{
+			throw new System.NotImplementedException();
+		}
+
+		public virtual void Clear()
+		{
+			throw new System.NotImplementedException();
 		}
 
 #endregion Public Instance Methods

@@ -100,6 +100,10 @@ namespace FendeVel.QKB.Phonetx
 				_ignoreFlag = value;
 			}
 		}
+		internal bool Valid
+		{
+			get { throw new System.NotImplementedException(); }
+		}
 		/// <summary>
 		/// Gets the Phonetx object for this rule.
 		/// </summary>

@@ -44,7 +44,7 @@ namespace FendeVel.QKB.Regexlib
 				// unloaded one uses the cached _frName. A null name gives the empty string.
 				if(!this.New && this.IsLoaded())
 				{
-					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype).Name;
+					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Name;
 
 					if(name != null)
 					{
@@ -71,7 +71,7 @@ namespace FendeVel.QKB.Regexlib
 				{
                     // The info lookup may return null, so this is checked before reading
                     // Description.
-                    ILibraryInfo libInfo = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype);
+                    ILibraryInfo libInfo = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype);
                     if (libInfo != null)
                         tmp = libInfo.Description;
 				
@@ -95,7 +95,7 @@ namespace FendeVel.QKB.Regexlib
 				// string.
 				if(!this.New && this.IsLoaded())
 				{
-					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, this.Subtype).Owner;
+					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Owner;
 				}
 				else
 				{
@@ -249,6 +249,11 @@ namespace FendeVel.QKB.Regexlib
 			this.InvalidateEnumerators();
 		}
 
+
+		public virtual string Apply(string input)
+		{
+			throw new System.NotImplementedException();
+		}
 
 #endregion Public Instance Methods
 #endregion IRegexlib Interface Implementation

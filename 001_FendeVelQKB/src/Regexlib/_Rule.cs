@@ -56,6 +56,11 @@ namespace FendeVel.QKB.Regexlib
 				return _regexlib;
 			}
 		}
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool Validate()
+		{
+			throw new System.NotImplementedException();
+		}
 		#endregion Properties
 		
 		#region Constructor

@@ -31,6 +31,14 @@ namespace FendeVel.QKB.Scheme
 				return Entry;
 			}
 		}
+		public IEntry Entry
+		{
+			get { throw new System.NotImplementedException(); }
+		}
+		public virtual void Reset()
+		{
+			throw new System.NotImplementedException();
+		}
 		/// <summary>
 		/// Advances the enumerator to the next entry.
 		/// </summary>

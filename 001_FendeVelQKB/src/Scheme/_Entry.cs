@@ -2,8 +2,6 @@ namespace FendeVel.QKB.Scheme
 {
     using System;
     using System.Windows.Forms;
-    using FendeVel.Global;
-    using FendeVel.Global.Gds9;
 
     /// <summary>
     /// Holds a data/standard pair. Its ID joins the two parts with "^": for example, data "abc" and

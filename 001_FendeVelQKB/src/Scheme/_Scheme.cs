@@ -48,6 +48,9 @@ namespace FendeVel.QKB.Scheme {
       GC.KeepAlive(this);
       return returnValue;
     }
+    IEnumerator IEnumerable.GetEnumerator() {
+      return GetEnumerator();
+    }
     
     private string _owner;
     private string _description;
@@ -56,18 +59,18 @@ namespace FendeVel.QKB.Scheme {
       get {
         // A new or unloaded scheme reports its locally held name; otherwise the name comes from
         // the locale's library info, and null becomes an empty string.
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype).Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name as string) ?? "";
       }
     }
     public override string Description {
       get {
-        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype)?.Description: _description;
+        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
         return  d ?? "";
       }
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype).Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner as string) ?? "";
       }
     }
     
@@ -113,6 +116,10 @@ namespace FendeVel.QKB.Scheme {
       get {
         return _batchMode;
       }
+      [param: MarshalAs(UnmanagedType.U1)]
+      set {
+        throw new NotImplementedException();
+      }
     }
     
     private bool _batchMode;
@@ -130,6 +137,47 @@ namespace FendeVel.QKB.Scheme {
           Remove(abbr);
         Add(abbr, value);
       }
+    }
+    void IScheme.set_Item(string data, string standard) {
+      this[data] = standard;
+    }
+    public virtual IEntry get_Item(int index) {
+      throw new NotImplementedException();
+    }
+    string IScheme.get_Item(string data) {
+      throw new NotImplementedException();
+    }
+    public virtual uint Count {
+      get { throw new NotImplementedException(); }
+    }
+    public virtual IMatchDefn MatchDefn {
+      get { throw new NotImplementedException(); }
+      set { throw new NotImplementedException(); }
+    }
+    public virtual uint Sensitivity {
+      get { throw new NotImplementedException(); }
+      set { throw new NotImplementedException(); }
+    }
+    bool IScheme.this[IScheme.Option option] {
+      [return: MarshalAs(UnmanagedType.U1)]
+      get { throw new NotImplementedException(); }
+      [param: MarshalAs(UnmanagedType.U1)]
+      set { throw new NotImplementedException(); }
+    }
+    public virtual void Clear() {
+      throw new NotImplementedException();
+    }
+    public virtual void Add(string data, string standard) {
+      throw new NotImplementedException();
+    }
+    public virtual void Remove(string data) {
+      throw new NotImplementedException();
+    }
+    internal int IndexOf(string data) {
+      throw new NotImplementedException();
+    }
+    private void CleanReferences([MarshalAs(UnmanagedType.U1)] bool force) {
+      throw new NotImplementedException();
     }
     
     

@@ -4,8 +4,6 @@ namespace FendeVel.QKB.Vocab
     using System.Collections.Generic;
     using System.Collections;
     using System.Windows.Forms;
-    using FendeVel.Global;
-    using FendeVel.Global.Gds9;
 
 
     internal partial class Enumerator : IEnumerator<IWord>
@@ -38,6 +36,14 @@ namespace FendeVel.QKB.Vocab
             }
         }
 
+        object IEnumerator.Current
+        {
+            get
+            {
+                return this.Current;
+            }
+        }
+
         #endregion
 
         #region IEnumerator Members
@@ -56,6 +62,11 @@ namespace FendeVel.QKB.Vocab
             _cachedIter.Reset();
             GC.KeepAlive(this);
         } // Enumerator::Reset
+
+        public virtual bool MoveNext()
+        {
+            throw new System.NotImplementedException();
+        }
 
         #endregion
 

@@ -35,6 +35,9 @@ namespace FendeVel.QKB.Vocab {
       GC.KeepAlive(this);
       return returnValue;
     }
+    IEnumerator IEnumerable.GetEnumerator() {
+      return GetEnumerator();
+    }
     public virtual ICategories Categories {
       get {
         return _categories;
@@ -52,20 +55,20 @@ namespace FendeVel.QKB.Vocab {
     private string _frName;
     public override string FriendlyName {
       get {
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype).Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name as string) ?? "";
       }
     }
     public override string Description {
       get {
         // A loaded, saved vocab reads its description from the locale's library info; a new or
         // unloaded vocab uses the local field, and null becomes an empty string.
-        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype)?.Description: _description;
+        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
         return  d ?? "";
       }
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, Subtype).Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner as string) ?? "";
       }
     }
     
@@ -146,6 +149,9 @@ namespace FendeVel.QKB.Vocab {
       GC.KeepAlive(this);
       return returnValue;
     }
+    IEnumerator IEnumerable.GetEnumerator() {
+      return GetEnumerator();
+    }
     
     private IDictionary<string, ICategory> _cats;
     [IndexerName("Item")]
@@ -181,6 +187,16 @@ namespace FendeVel.QKB.Vocab {
       bool returnValue = _cats.ContainsKey(category.Abbreviation);
       GC.KeepAlive(this);
       return returnValue;
+    }
+    
+    public virtual uint Count {
+      get { throw new System.NotImplementedException(); }
+    }
+    public virtual void Remove(ICategory category) {
+      throw new System.NotImplementedException();
+    }
+    private void Update() {
+      throw new System.NotImplementedException();
     }
     
     internal void Clear() {

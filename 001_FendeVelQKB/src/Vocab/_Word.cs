@@ -3,8 +3,6 @@ namespace FendeVel.QKB.Vocab
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using FendeVel.Global;
-    using FendeVel.Global.Gds9;
 
     /// <summary>
     /// A word and its category list. Every list change notifies the listener, which records the

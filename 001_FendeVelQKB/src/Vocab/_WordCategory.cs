@@ -2,8 +2,6 @@ namespace FendeVel.QKB.Vocab
 {
     using System;
     using System.Windows.Forms;
-    using FendeVel.Global;
-    using FendeVel.Global.Gds9;
 
     /// <summary>
     /// Pairs a category with the likelihood of a word belonging to it. Both values are set in the

@@ -3,8 +3,6 @@ namespace FendeVel.QKB.Vocab
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using FendeVel.Global;
-    using FendeVel.Global.Gds9;
 
     /// <summary>
     /// This class implements the vocabulary words interface. 
@@ -86,6 +84,16 @@ namespace FendeVel.QKB.Vocab
 
             return retEnum;
         }  // Words::GetEnumerator
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return this.GetEnumerator();
+        }
+
+        public virtual IWord this[string str]
+        {
+            get { throw new System.NotImplementedException(); }
+        }
 
         public virtual uint Count
         {
@@ -182,6 +190,21 @@ namespace FendeVel.QKB.Vocab
 
             GC.KeepAlive(this);
         } // Words::Remove
+
+        internal uint GetBackedCount()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        internal Boolean FindBackedWordInfo(string str, int first, int count)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        private void CleanReferences(Boolean force)
+        {
+            throw new System.NotImplementedException();
+        }
 
         #endregion IWords Members
 

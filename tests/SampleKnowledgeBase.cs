@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using FendeVel.QKB;
+
+namespace FendeVel.QKB.Tests
+{
+	/// <summary>
+	/// A copy of the sample knowledge base in a temporary folder, with a host to connect to it.
+	/// </summary>
+	internal sealed class SampleKnowledgeBase : IDisposable
+	{
+		public string Folder { get; }
+		public IHost Host { get; } = new Host("localhost");
+
+		public SampleKnowledgeBase()
+		{
+			string source = AppDomain.CurrentDomain.BaseDirectory;
+			while (!Directory.Exists(Path.Combine(source, "001_FendeVelQKB", "qkb")))
+				source = Path.GetDirectoryName(source.TrimEnd(Path.DirectorySeparatorChar));
+			source = Path.Combine(source, "001_FendeVelQKB", "qkb");
+			Folder = Path.Combine(Path.GetTempPath(), "qkb-" + Guid.NewGuid().ToString("N"));
+			foreach (string dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
+				Directory.CreateDirectory(dir.Replace(source, Folder));
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+				File.Copy(file, file.Replace(source, Folder));
+		}
+
+		public ISession Open(bool edit = false)
+		{
+			return Host.Connect(Folder).CreateSession(edit);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(Folder, true);
+		}
+	}
+}
