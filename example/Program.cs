@@ -19,6 +19,16 @@ internal static class Program
 			ISession session = host.Connect(args[0]).CreateSession(false);
 			IQKB qkb = session.QKB;
 			Console.WriteLine("Upper case: " + qkb.GenericUppercase(text));
+			foreach (ILocaleInfo info in qkb.GetAvailableLocaleInfo())
+			{
+				ILocale parent = qkb.GetLocale(info.ISO, true).Parent;
+				Console.WriteLine("Locale " + info.ISO + ": " + info.Description + (parent == null ? "" : ", parent " + parent.ISOName));
+			}
+			ILocale locale = qkb.GetLocale("en-US", true);
+			foreach (IDefinition definition in locale.GetDefinitions(true))
+				Console.WriteLine("Definition " + definition.Subtype.Name + " " + definition.Name + " of " + definition.Datatype.Name + " in " + definition.Locale.ISOName);
+			IMatchDefn match = (IMatchDefn)locale.GetDefinition("Name", DefinitionType.Match, true);
+			Console.WriteLine("Match code at 50: " + match.Matchcode(text, 50) + ", at 85: " + match.Matchcode(text, 85));
 		}
 		return 0;
 	}

@@ -30,6 +30,16 @@ namespace FendeVel.QKB.Tests
 			return Host.Connect(Folder).CreateSession(edit);
 		}
 
+		/// <summary>
+		/// Writes a library file of the kind folder given, as another program would.
+		/// </summary>
+		public string WriteLibrary(string kindFolder, string name, string locale, string friendlyName)
+		{
+			string path = Path.Combine(Folder, kindFolder, name);
+			File.WriteAllText(path, "locale=" + locale + "\nname=" + friendlyName + "\nowner=tests\ndescription=written by a test\n\n");
+			return path;
+		}
+
 		public void Dispose()
 		{
 			Directory.Delete(Folder, true);

@@ -204,10 +204,12 @@ namespace FendeVel.QKB
 			
 			result = null;
 			
-			if(!(q2.TryGetValue(subtype, out result)))
+			// A datatype has no subtype; its objects are kept under one stand-in key.
+			QbjectSubtype key = subtype ?? NoSubtype.Key;
+			if(!(q2.TryGetValue(key, out result)))
 			{
 				result = new Dictionary<string, IQbject>();
-				q2[subtype] = result;
+				q2[key] = result;
 			}
 			
 			GC.KeepAlive(this);
@@ -346,6 +348,13 @@ namespace FendeVel.QKB
 		protected IDatatype MakeDatatype(ILocale locale, string name)
 		{	
 			return new _Datatype(this._session, name, locale);
+		}
+		
+		private sealed class NoSubtype : QbjectSubtype
+		{
+			internal static readonly QbjectSubtype Key = new NoSubtype();
+			public override int ID => -1;
+			public override string Name => null;
 		}
 		
 		private void ReleaseRepository()

@@ -108,6 +108,10 @@ namespace FendeVel.QKB
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Watches the folder and its kind folders; the changes reach the catalogue only once
+		/// ChangedEventsEnabled is set.
+		/// </summary>
 		internal unsafe Vault(string address)
 		{
 			_path = address;
@@ -116,20 +120,113 @@ namespace FendeVel.QKB
 			_mutex = new Mutex();
 			_lastNotified = new Dictionary<string, DateTime>();
 			_cache = new Dictionary<int, IList<VaultFile>>();
-		}
-
-		internal IList<VaultFile> GetObjects(string localeISO, QbjectType type, QbjectSubtype subtype, [MarshalAs(UnmanagedType.U1)] bool refresh)
-		{
-			throw new NotImplementedException();
+			_monitor = new BackgroundWorker();
+			_monitor.DoWork += Monitor;
+			_fsw = new FileSystemWatcher(address);
+			_fsw.IncludeSubdirectories = true;
+			_fsw.Changed += OnChanged;
+			_fsw.Created += OnChanged;
+			_fsw.Deleted += OnChanged;
+			_fsw.Renamed += OnRenamed;
+			_fsw.EnableRaisingEvents = true;
 		}
 
 		/// <summary>
-		/// Releases the cache and the lock that guards it.
+		/// The library files of one kind, read again when refresh is true or the kind was never
+		/// read; a null locale gives the files of every locale.
+		/// </summary>
+		internal IList<VaultFile> GetObjects(string localeISO, QbjectType type, QbjectSubtype subtype, [MarshalAs(UnmanagedType.U1)] bool refresh)
+		{
+			int vaultType = ConvertQKBTypeToVaultType(type, subtype);
+			IList<VaultFile> files;
+			_mutex.WaitOne();
+			try
+			{
+				if (refresh || !_cache.TryGetValue(vaultType, out files))
+				{
+					files = new List<VaultFile>();
+					string folder = DeterminePathNameWithoutFileName(type, subtype);
+					string[] paths = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+					Array.Sort(paths, StringComparer.Ordinal);
+					foreach (string path in paths)
+					{
+						string shortFile = RemoveEncryptedExtension(Path.GetFileName(path));
+						// Only the file that DeterminePathName picks for a name is that library.
+						if (DeterminePathName(shortFile, type, subtype) != path)
+							continue;
+						IDictionary<string, string> header = _Library.ReadFile(path, null);
+						files.Add(new VaultFile(_Library.HeaderValue(header, "name"), path, vaultType, shortFile, _Library.HeaderValue(header, "locale")));
+					}
+					_cache[vaultType] = files;
+				}
+			}
+			finally
+			{
+				_mutex.ReleaseMutex();
+			}
+			IList<VaultFile> result = (localeISO == null) ? files : FilterByLocale(files, localeISO);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		internal string DetermineLocalePathName(string isoName)
+		{
+			return _path + Path.DirectorySeparatorChar + "locale" + Path.DirectorySeparatorChar + isoName + ".qkb";
+		}
+
+		internal string[] GetLocaleFiles()
+		{
+			string folder = Path.GetDirectoryName(DetermineLocalePathName(""));
+			string[] paths = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.qkb") : new string[0];
+			Array.Sort(paths, StringComparer.Ordinal);
+			return paths;
+		}
+
+		/// <summary>
+		/// Reads again the kind whose folder holds the changed file and reports the change, unless
+		/// the file's last write was reported already.
+		/// </summary>
+		private void Monitor(object o, DoWorkEventArgs e)
+		{
+			FileSystemEventArgs change = (FileSystemEventArgs)e.Argument;
+			string folder = Path.GetFullPath(Path.GetDirectoryName(change.FullPath));
+			for (int type = 8; type <= 13; type++)
+			{
+				QbjectSubtype subtype = ConvertVaultTypeToQKBSubtype(type);
+				if (Path.GetFullPath(DeterminePathNameWithoutFileName(QbjectType.Library, subtype)) != folder)
+					continue;
+				DateTime time = File.Exists(change.FullPath) ? File.GetLastWriteTime(change.FullPath) : DateTime.Now;
+				lock (_lastNotified)
+				{
+					DateTime last;
+					if (_lastNotified.TryGetValue(change.FullPath, out last) && last == time)
+						return;
+					_lastNotified[change.FullPath] = time;
+				}
+				string shortFile = RemoveEncryptedExtension(Path.GetFileName(change.FullPath));
+				VaultFile changed = new VaultFile(null, change.FullPath, type, shortFile, null);
+				foreach (VaultFile file in GetObjects(null, QbjectType.Library, subtype, true))
+				{
+					if (file.ShortFile == shortFile)
+						changed = file;
+				}
+				VaultFileEventHandler handler = Changed;
+				if (handler != null)
+					handler(changed, change.ChangeType, time);
+			}
+		}
+
+		/// <summary>
+		/// Stops watching and releases the cache and the lock that guards it.
 		/// </summary>
 		private void pl()
 		{
-			_cache = null;
+			_fsw.EnableRaisingEvents = false;
+			_fsw.Dispose();
+			_monitor.Dispose();
 			_mutex.Dispose();
+			_cache = null;
+			GC.KeepAlive(this);
 		}
 
 		public bool ChangedEventsEnabled

@@ -47,6 +47,7 @@ namespace FendeVel.QKB
 			_vault = null;
 			_sessions = new List<ISession>();
 			_vault = new Vault(address);
+			_vault.ChangedEventsEnabled = true;
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
@@ -26,7 +27,21 @@ namespace FendeVel.QKB
 
 		internal unsafe df_lock* Lock => _lock;
 
-		public virtual string Example => throw new System.NotImplementedException();
+		/// <summary>
+		/// The example that the locale's file gives for this datatype; null when it gives none.
+		/// </summary>
+		public virtual string Example
+		{
+			get
+			{
+				foreach (string[] record in ((_Locale)Locale).GetRecords("datatype", null))
+				{
+					if (record[1] == Name && record.Length > 2)
+						return record[2];
+				}
+				return null;
+			}
+		}
 
 		internal unsafe _Datatype(ISession session, string name, ILocale locale) : base(session, name, locale, QbjectType.Datatype, null)
 		{
@@ -46,7 +61,8 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{
-			return true;
+			// Only a datatype that the locale's file holds is kept by the factory.
+			return ((_Locale)Locale).GetRecords("datatype", null).Any(record => record[1] == Name);
 		}
 
 		internal override void Create()

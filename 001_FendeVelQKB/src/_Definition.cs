@@ -30,17 +30,62 @@ namespace FendeVel.QKB
 		
 		protected abstract uint GetDatatypeIndex();
 		
+		/// <summary>
+		/// The datatype that the locale's file names for this definition, as the locale sees it
+		/// with inheritance; null when there is none.
+		/// </summary>
 		public virtual IDatatype Datatype
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				uint index = this.GetDatatypeIndex();
+				if(index == uint.MaxValue)
+				{
+					return null;
+				}
+				return this.Locale.GetDatatypes(true)[(int)index];
+			}
 		}
 		
 		/// <summary>
-		/// The one lookup behind every kind's GetDatatypeIndex.
+		/// Whether the locale's file holds a definition of this kind and name; every kind's
+		/// CanLoad asks it, so the factory keeps only what the locale holds.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal bool HeldByLocale()
+		{
+			foreach(string[] record in ((_Locale)this.Locale).GetRecords("definition", (DefinitionType)this.Subtype))
+			{
+				if(record[2] == this.Name)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		
+		/// <summary>
+		/// The one lookup behind every kind's GetDatatypeIndex: the position of the definition's
+		/// datatype in the locale's inherited datatypes, or uint.MaxValue when it has none.
 		/// </summary>
 		protected uint LookupDatatypeIndex()
 		{
-			throw new System.NotImplementedException();
+			foreach(string[] record in ((_Locale)this.Locale).GetRecords("definition", (DefinitionType)this.Subtype))
+			{
+				if(record[2] != this.Name || record.Length < 4)
+				{
+					continue;
+				}
+				System.Collections.Generic.IList<IDatatype> datatypes = this.Locale.GetDatatypes(true);
+				for(int i = 0; i < datatypes.Count; i++)
+				{
+					if(datatypes[i].Name == record[3])
+					{
+						return (uint)i;
+					}
+				}
+			}
+			return uint.MaxValue;
 		}
 		
 		protected unsafe _Definition(ISession session, string name, ILocale locale, DefinitionType type) : base(session, name, locale, QbjectType.Definition, type)

@@ -6,8 +6,10 @@ namespace FendeVel.QKB
 	using System.Runtime.CompilerServices;
 	using System.Runtime.ExceptionServices;
 	using System.Security.Permissions;
+	using System.Collections.Generic;
+	using System.IO;
+	using System.Text;
 
-	
 	internal abstract partial class _Library : _Qbject, ILibrary
 	{
 		
@@ -103,6 +105,56 @@ namespace FendeVel.QKB
 			this._isNew = false;
 			
 			
+		}
+
+		/// <summary>
+		/// Reads a knowledge base file: header lines "key=value" up to the first blank line, then
+		/// body lines whose fields are separated by tabs, added to body when it is not null. A key
+		/// with an empty value is left out of the header.
+		/// </summary>
+		internal static IDictionary<string, string> ReadFile(string path, IList<string[]> body)
+		{
+			IDictionary<string, string> header = new Dictionary<string, string>();
+			bool inHeader = true;
+			foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
+			{
+				int equals = line.IndexOf('=');
+				if (inHeader && line.Length == 0)
+					inHeader = false;
+				else if (inHeader && equals > 0 && equals < line.Length - 1)
+					header[line.Substring(0, equals)] = line.Substring(equals + 1);
+				else if (!inHeader && line.Length > 0 && body != null)
+					body.Add(line.Split('\t'));
+			}
+			return header;
+		}
+		
+		/// <summary>
+		/// The header value of the key, or null when the header has none.
+		/// </summary>
+		internal static string HeaderValue(IDictionary<string, string> header, string key)
+		{
+			string value;
+			header.TryGetValue(key, out value);
+			return value;
+		}
+		
+		/// <summary>
+		/// Writes the header, leaving out null values, a blank line, then each body record with its
+		/// fields joined by tabs.
+		/// </summary>
+		internal static void WriteFile(string path, IDictionary<string, string> header, IEnumerable<string[]> body)
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (KeyValuePair<string, string> entry in header)
+			{
+				if (entry.Value != null)
+					text.Append(entry.Key).Append('=').Append(entry.Value).Append('\n');
+			}
+			text.Append('\n');
+			foreach (string[] fields in body)
+				text.Append(string.Join("\t", fields)).Append('\n');
+			File.WriteAllText(path, text.ToString(), new UTF8Encoding(false));
 		}
 
 		protected unsafe df_lock* FileLock

@@ -7,8 +7,7 @@ namespace FendeVel.QKB
 internal partial class _Locale : ILocale
 {
   /// <summary>
-  /// Starts true and is never cleared in this class, so IsPartial reports true until something else
-  /// updates it.
+  /// Starts true; Load takes it from the locale file's header.
   /// </summary>
   private bool _partial;
   /// <summary>
@@ -17,6 +16,13 @@ internal partial class _Locale : ILocale
   private uint _code;
   private string _isoName;
   private IQKB _qkb;
+  private string _description;
+  private string _parentName;
+  private string _stepparentName;
+  /// <summary>
+  /// The body records of the locale's file: datatypes and definitions.
+  /// </summary>
+  private IList<string[]> _body = new List<string[]>();
 
   public virtual bool IsPartial { [return: MarshalAs (UnmanagedType.U1)] get { return _partial; } }
 
@@ -60,9 +66,9 @@ internal partial class _Locale : ILocale
   /// </summary>
   public virtual ILocale Grandparent { get { ILocale parent = Parent; if (parent == null) return null; ILocale grandparent = parent.Parent; GC.KeepAlive (this); return grandparent; } }
 
-  public virtual string Description { get { throw new System.NotImplementedException(); } }
-  public virtual ILocale Parent { get { throw new System.NotImplementedException(); } }
-  public virtual ILocale Stepparent { get { throw new System.NotImplementedException(); } }
+  public virtual string Description { get { return _description; } }
+  public virtual ILocale Parent { get { return (_parentName == null) ? null : _qkb.GetLocale (_parentName, true); } }
+  public virtual ILocale Stepparent { get { return (_stepparentName == null) ? null : _qkb.GetLocale (_stepparentName, true); } }
   public virtual IQKB QKB { get { return _qkb; } }
   public virtual ISession Session { get { ISession session = _qkb.Session; GC.KeepAlive (this); return session; } }
 
@@ -96,9 +102,30 @@ internal partial class _Locale : ILocale
     return datatype;
   }
 
+  /// <summary>
+  /// Collects the datatypes of this locale and, when inherit is true, of each ancestor; a name
+  /// already seen in a nearer locale is skipped, as in GetDefinitions.
+  /// </summary>
   public virtual IList<IDatatype> GetDatatypes ([MarshalAs (UnmanagedType.U1)] bool inherit)
   {
-    throw new System.NotImplementedException();
+    IList<IDatatype> datatypes = new List<IDatatype>();
+    IDictionary<string, int> names = new Dictionary<string, int>();
+    QbjectFactory factory = ((_Session)Session).Factory;
+    ILocale locale = this;
+    do
+    {
+      foreach (string[] record in ((_Locale)locale).GetRecords ("datatype", null))
+      {
+        if (!names.ContainsKey (record[1]))
+        {
+          datatypes.Add ((IDatatype)(factory.Get (locale, QbjectType.Datatype, null, record[1])));
+          names[record[1]] = 1;
+        }
+      }
+      locale = locale.Parent;
+    } while ((locale != null) && inherit);
+    GC.KeepAlive (this);
+    return datatypes;
   }
 
   public virtual IDefinition CreateDefinition (string name, DefinitionType type)
@@ -301,23 +328,58 @@ internal partial class _Locale : ILocale
   /// <summary>
   /// Fields are set before Load because Load runs against this instance's name and knowledge base.
   /// </summary>
+  /// <summary>
+  /// Reads locale/ISO.qkb; without reload a locale already loaded stays as it is, and an ISO
+  /// that the folder does not hold leaves the locale unloaded.
+  /// </summary>
   private void Load (string isoName, [MarshalAs (UnmanagedType.U1)] bool reload)
   {
-    throw new System.NotImplementedException();
+    if (!reload && _code != uint.MaxValue) return;
+    string path = ((_QKB)_qkb).VaultProp.DetermineLocalePathName (isoName);
+    if (!System.IO.File.Exists (path)) return;
+    IList<string[]> body = new List<string[]>();
+    IDictionary<string, string> header = _Library.ReadFile (path, body);
+    _body = body;
+    _description = _Library.HeaderValue (header, "description");
+    _parentName = _Library.HeaderValue (header, "parent");
+    _stepparentName = _Library.HeaderValue (header, "stepparent");
+    _partial = (_Library.HeaderValue (header, "partial") == "true");
+    // No native code stands behind a locale read from the folder; any value but the sentinel
+    // marks it loaded.
+    _code = 0;
+    GC.KeepAlive (this);
+  }
+
+  /// <summary>
+  /// The body records of one kind, "datatype" or "definition"; for definitions, of one
+  /// definition kind when dt is not null.
+  /// </summary>
+  internal IList<string[]> GetRecords (string kind, DefinitionType dt)
+  {
+    IList<string[]> records = new List<string[]>();
+    foreach (string[] fields in _body)
+    {
+      if (fields[0] == kind && (dt == null || fields[1] == dt.Name)) records.Add (fields);
+    }
+    return records;
   }
 
   internal uint GetDefinitionCount (DefinitionType dt)
   {
-    throw new System.NotImplementedException();
+    return (uint)GetRecords ("definition", dt).Count;
   }
 
   internal string GetDefinitionName (DefinitionType dt, uint index)
   {
-    throw new System.NotImplementedException();
+    return GetRecords ("definition", dt)[(int)index][2];
   }
 
   private void rv()
   {
+    _body = new List<string[]>();
+    _description = null;
+    _parentName = null;
+    _stepparentName = null;
   }
 
   internal _Locale (IQKB qkb, string isoName)

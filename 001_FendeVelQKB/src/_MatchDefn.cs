@@ -8,8 +8,8 @@ namespace FendeVel.QKB
 	
 	
 	/// <summary>
-	/// Match definition. Load, Create, Unload and Save do nothing, and CanLoad is always true, so
-	/// factory Get always caches it.
+	/// Match definition. Load, Create, Unload and Save do nothing; CanLoad answers whether
+	/// the locale holds it.
 	/// </summary>
 	internal class _MatchDefn : _Definition, IMatchDefn
 	{
@@ -18,9 +18,12 @@ namespace FendeVel.QKB
 		internal _MatchDefn(ISession session, string name, ILocale loc) : base(session, name, loc, DefinitionType.Match)
 			{ }
 		
+		/// <summary>
+		/// The match-code engine computes the code; a higher sensitivity gives a longer code.
+		/// </summary>
 		public virtual string Matchcode(string input, uint sens)
 		{
-			throw new System.NotImplementedException();
+			return dfMatch.dfMatchcode(input, sens);
 		}
 		
 		internal override void Unload()
@@ -29,7 +32,7 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{
-			return true;
+			return this.HeldByLocale();
 		}
 		
 		internal override void Create()

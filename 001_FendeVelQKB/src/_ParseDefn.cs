@@ -8,8 +8,8 @@ namespace FendeVel.QKB
 	
 	
 	/// <summary>
-	/// Parse definition. Load, Create, Unload and Save do nothing, and CanLoad is always true, so
-	/// factory Get always caches it.
+	/// Parse definition. Load, Create, Unload and Save do nothing; CanLoad answers whether
+	/// the locale holds it.
 	/// </summary>
 	internal class _ParseDefn : _Definition, IParseDefn
 	{
@@ -24,7 +24,7 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{
-			return true;
+			return this.HeldByLocale();
 		}
 		
 		internal override void Create()

@@ -7,6 +7,7 @@ namespace FendeVel.QKB
 	using System.Security.Permissions;
 	using System.Collections;
 	using System.Collections.Generic;
+	using System.Linq;
 
 	
 	using FendeVel.QKB.Chopper;
@@ -44,22 +45,102 @@ namespace FendeVel.QKB
 		
 		public virtual IList<ILocaleInfo> GetAvailableLocaleInfo()
 		{
-			throw new NotImplementedException();
+			IList<ILocaleInfo> infos = new List<ILocaleInfo>();
+			foreach(string path in this._vault.GetLocaleFiles())
+			{
+				IDictionary<string, string> header = _Library.ReadFile(path, null);
+				infos.Add(new _LocaleInfo(System.IO.Path.GetFileNameWithoutExtension(path), _Library.HeaderValue(header, "description"), path));
+			}
+			GC.KeepAlive(this);
+			return infos;
 		}
 		
+		/// <summary>
+		/// A null locale lists the libraries of every locale; inherit adds those of the locale's
+		/// parent chain.
+		/// </summary>
 		public virtual IList<ILibraryInfo> GetAvailableLibraryInfo(string locale, LibraryType type, [MarshalAs(UnmanagedType.U1)] bool inherit)
 		{
-			throw new NotImplementedException();
+			IList<ILibraryInfo> infos = new List<ILibraryInfo>();
+			ILocale current = (locale != null && inherit) ? this.GetLocale(locale, true) : null;
+			string iso = locale;
+			while(true)
+			{
+				foreach(VaultFile file in this._vault.GetObjects(iso, QbjectType.Library, type, false))
+				{
+					infos.Add(this.MakeLibraryInfo(file, type));
+				}
+				current = (current == null) ? null : current.Parent;
+				if(current == null)
+				{
+					break;
+				}
+				iso = current.ISOName;
+			}
+			GC.KeepAlive(this);
+			return infos;
 		}
 		
+		/// <summary>
+		/// Finds a library by its name, the file name without extension; null when none.
+		/// </summary>
 		public virtual ILibraryInfo GetAvailableLibraryInfoFor(string filename, LibraryType type)
 		{
-			throw new NotImplementedException();
+			foreach(VaultFile file in this._vault.GetObjects(null, QbjectType.Library, type, false))
+			{
+				if(file.ShortFile == filename)
+				{
+					return this.MakeLibraryInfo(file, type);
+				}
+			}
+			return null;
 		}
 		
+		private static readonly char[] _illegalNameChars = "\"<>|:*?\\/".Concat(Enumerable.Range(0, 32).Select(c => (char)c)).ToArray();
+		
+		/// <summary>
+		/// Illegal characters are those no file system allows in a file name; the longest name
+		/// leaves room for the extension in a 255 character file name.
+		/// </summary>
 		public virtual IQKB.CheckNameResult CheckLibraryName(string name, LibraryType type)
 		{
-			throw new NotImplementedException();
+			if(string.IsNullOrEmpty(name))
+			{
+				return IQKB.CheckNameResult.Empty;
+			}
+			if(name.Length + ".qkb".Length > 255)
+			{
+				return IQKB.CheckNameResult.Too_Long;
+			}
+			if(name.IndexOfAny(_illegalNameChars) >= 0)
+			{
+				return IQKB.CheckNameResult.Illegal_Character;
+			}
+			try
+			{
+				if(this.GetAvailableLibraryInfoFor(name, type) != null)
+				{
+					return IQKB.CheckNameResult.Duplicate;
+				}
+			}
+			catch(QKBException)
+			{
+				return IQKB.CheckNameResult.Error;
+			}
+			catch(System.IO.IOException)
+			{
+				return IQKB.CheckNameResult.Error;
+			}
+			return IQKB.CheckNameResult.OK;
+		}
+		
+		/// <summary>
+		/// Owner and description come from the file's header.
+		/// </summary>
+		private ILibraryInfo MakeLibraryInfo(VaultFile file, LibraryType type)
+		{
+			IDictionary<string, string> header = _Library.ReadFile(file.Path, null);
+			return new _LibraryInfo(file.Name, file.LocaleISO, file.Path, _Library.HeaderValue(header, "owner"), _Library.HeaderValue(header, "description"), type);
 		}
 		
 		/// <summary>

@@ -8,8 +8,8 @@ namespace FendeVel.QKB
 	
 	
 	/// <summary>
-	/// Standardization definition. Load, Create, Unload and Save do nothing, and CanLoad is always
-	/// true, so factory Get always caches it.
+	/// Standardization definition. Load, Create, Unload and Save do nothing; CanLoad answers whether
+	/// the locale holds it.
 	/// </summary>
 	internal class _StandardizationDefn : _Definition, IStandardizationDefn
 	{
@@ -24,7 +24,7 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{
-			return true;
+			return this.HeldByLocale();
 		}
 		
 		internal override void Create()
