@@ -29,6 +29,8 @@ internal static class Program
 				Console.WriteLine("Definition " + definition.Subtype.Name + " " + definition.Name + " of " + definition.Datatype.Name + " in " + definition.Locale.ISOName);
 			IMatchDefn match = (IMatchDefn)locale.GetDefinition("Name", DefinitionType.Match, true);
 			Console.WriteLine("Match code at 50: " + match.Matchcode(text, 50) + ", at 85: " + match.Matchcode(text, 85));
+			foreach (ILibrary library in locale.GetLibraries(true))
+				Console.WriteLine("Library " + library.Subtype.Name + " " + library.Name + ": " + library.FriendlyName + " in " + library.Locale.ISOName);
 		}
 		return 0;
 	}

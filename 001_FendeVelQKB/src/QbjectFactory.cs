@@ -81,8 +81,9 @@ namespace FendeVel.QKB
 		{
 			IQbject qbj = this.Get(locale, type, subtype, existingName);
 			
-			// Keeps the directory part of the path. For example, "kb\\loc\\lib.x" gives "kb\\loc".
-			string newPath = qbj.Path.Substring(0, qbj.Path.LastIndexOf("\\"));
+			// Keeps the directory part of the path, with this machine's separator. For example,
+			// "kb/chopinfo/lib.qkb" gives "kb/chopinfo".
+			string newPath = System.IO.Path.GetDirectoryName(qbj.Path);
 			
 			((_Library)qbj).SaveAs(newPath, newName, newFrName, qbj.Description);
 			

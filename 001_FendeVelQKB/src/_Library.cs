@@ -14,32 +14,149 @@ namespace FendeVel.QKB
 	{
 		
 		
+		/// <summary>
+		/// Values set and not yet read back from the catalogue; each kind's getters read them
+		/// while the library is new or unloaded, and the next save writes them.
+		/// </summary>
+		protected string _owner, _description, _frName;
+		
 		public virtual string FriendlyName
-		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		{
+			get { return this._frName; }
+			set
+			{
+				this._frName = value;
+				this.Modified = true;
+			}
+		}
 
 		public override string Description
-		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		{
+			get { return this._description; }
+			set
+			{
+				this._description = value;
+				this.Modified = true;
+			}
+		}
 
 		public virtual string Owner
-		{ get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		{
+			get { return this._owner; }
+			set
+			{
+				this._owner = value;
+				this.Modified = true;
+			}
+		}
 		
+		/// <summary>
+		/// Turns the body records of the library's file into the kind's objects, replacing what it
+		/// held.
+		/// </summary>
+		protected abstract void ReadBody(IList<string[]> records);
+		
+		/// <summary>
+		/// The kind's objects as body records of the library's file.
+		/// </summary>
+		protected abstract IList<string[]> WriteBody();
+		
+		/// <summary>
+		/// Writes the library as name into the folder path, with this library's locale and owner.
+		/// Saving under the library's own name makes that file its own; another name writes a
+		/// copy. A file of another library is never overwritten.
+		/// </summary>
 		public virtual void SaveAs(string path, string name, string frName, string desc)
-		{ throw new NotImplementedException(); }
+		{
+			Vault vault = ((_QKB)this.Session.QKB).VaultProp;
+			string file = System.IO.Path.Combine(path, System.IO.Path.GetFileName(vault.DeterminePathName(name, QbjectType.Library, this.Subtype)));
+			if(File.Exists(file) && file != this.Path)
+			{
+				throw new QKBException("Library " + name + " already exists.");
+			}
+			IDictionary<string, string> header = new Dictionary<string, string>();
+			header["locale"] = this.Locale.ISOName;
+			header["name"] = frName;
+			header["owner"] = this._owner ?? this.Owner;
+			header["description"] = desc;
+			WriteFile(file, header, this.WriteBody());
+			vault.GetObjects(null, QbjectType.Library, this.Subtype, true);
+			if(name == this.Name)
+			{
+				this.Path = file;
+				this._frName = frName;
+				this._description = desc;
+				this.Modified = false;
+			}
+			GC.KeepAlive(this);
+		}
 		
 		public override void Save()
-		{ throw new NotImplementedException(); }
+		{
+			this.SaveAs(System.IO.Path.GetDirectoryName(this.Path), this.Name, this._frName ?? this.FriendlyName, this._description ?? this.Description);
+		}
 		
+		/// <summary>
+		/// Reads the library's file; Index is its position in the catalogue of its kind.
+		/// </summary>
 		internal override void Load()
-		{ throw new NotImplementedException(); }
+		{
+			Vault vault = ((_QKB)this.Session.QKB).VaultProp;
+			this.Path = vault.DeterminePathName(this.Name, QbjectType.Library, this.Subtype);
+			IList<string[]> records = new List<string[]>();
+			ReadFile(this.Path, records);
+			this.ReadBody(records);
+			IList<VaultFile> files = vault.GetObjects(null, QbjectType.Library, this.Subtype, false);
+			uint index = 0;
+			while(index < files.Count && files[(int)index].ShortFile != this.Name)
+			{
+				index++;
+			}
+			this.Index = index;
+			this.New = false;
+			GC.KeepAlive(this);
+		}
 		
+		/// <summary>
+		/// A new library is empty and loaded; it is not in the catalogue yet, so its Index is the
+		/// position after the last.
+		/// </summary>
 		internal override void Create()
-		{ throw new NotImplementedException(); }
+		{
+			this.Index = (uint)((_QKB)this.Session.QKB).VaultProp.GetObjects(null, QbjectType.Library, this.Subtype, false).Count;
+			this.New = true;
+		}
 		
+		/// <summary>
+		/// Drops the values set since the last save; Load reads the rest again.
+		/// </summary>
 		internal override void Unload()
-		{ throw new NotImplementedException(); }
+		{
+			this.Index = uint.MaxValue;
+			this._owner = null;
+			this._description = null;
+			this._frName = null;
+			this.Modified = false;
+		}
 		
+		/// <summary>
+		/// Takes one lock reference; Unlock gives it back.
+		/// </summary>
 		public virtual void Lock()
-		{ throw new NotImplementedException(); }
+		{
+			this._lockRefs = this._lockRefs + 1;
+		}
+		
+		/// <summary>
+		/// Whether the catalogue holds this library in its own locale; each kind's CanLoad asks
+		/// it, so the factory keeps only what the locale holds.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal bool HeldByLocale()
+		{
+			ILibraryInfo info = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype);
+			return (info != null) && (info.LocaleISO == this.Locale.ISOName);
+		}
 		
 		/// <summary>
 		/// Counts outstanding holders of the file lock. The lock pointer is cleared when the count

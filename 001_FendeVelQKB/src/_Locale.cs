@@ -262,6 +262,7 @@ internal partial class _Locale : ILocale
     // the Path access throw before the cache entry is removed.
     System.IO.File.Delete (GetLibrary (name, type, false).Path);
     factory.Remove (this, QbjectType.Library, type, name);
+    ((_QKB)QKB).VaultProp.GetObjects (null, QbjectType.Library, type, true);
   }
 
   public virtual ILibrary GetLibrary (string name, LibraryType type, [MarshalAs (UnmanagedType.U1)] bool inherit)
@@ -314,14 +315,39 @@ internal partial class _Locale : ILocale
     }
   }
 
+  /// <summary>
+  /// The libraries of one kind that this locale holds and, when inherit is true, those its
+  /// ancestors hold.
+  /// </summary>
   public virtual IList<ILibrary> GetLibraries (LibraryType type, [MarshalAs (UnmanagedType.U1)] bool inherit)
   {
-    return null;
+    IList<ILibrary> libraries = new List<ILibrary>();
+    QbjectFactory factory = ((_Session)Session).Factory;
+    ILocale locale = this;
+    do
+    {
+      foreach (VaultFile file in ((_QKB)QKB).VaultProp.GetObjects (locale.ISOName, QbjectType.Library, type, false))
+        libraries.Add ((ILibrary)(factory.Get (locale, QbjectType.Library, type, file.ShortFile)));
+      locale = locale.Parent;
+    } while ((locale != null) && inherit);
+    GC.KeepAlive (this);
+    return libraries;
   }
 
+  /// <summary>
+  /// The libraries of all six kinds, kind by kind.
+  /// </summary>
   public virtual IList<ILibrary> GetLibraries ([MarshalAs (UnmanagedType.U1)] bool inherit)
   {
-    return null;
+    List<ILibrary> libraries = new List<ILibrary>();
+    libraries.AddRange (GetLibraries (LibraryType.Chopper, inherit));
+    libraries.AddRange (GetLibraries (LibraryType.Grammar, inherit));
+    libraries.AddRange (GetLibraries (LibraryType.Phonetx, inherit));
+    libraries.AddRange (GetLibraries (LibraryType.Regex, inherit));
+    libraries.AddRange (GetLibraries (LibraryType.Scheme, inherit));
+    libraries.AddRange (GetLibraries (LibraryType.Vocab, inherit));
+    GC.KeepAlive (this);
+    return libraries;
   }
 
 

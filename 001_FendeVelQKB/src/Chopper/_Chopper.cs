@@ -12,7 +12,6 @@ namespace FendeVel.QKB.Chopper
 		
 		private ITable _table;
 		private IRules _rules;
-		private string _owner, _description, _frName;
 		
 		/// <summary>
 		/// A saved, loaded library reads its name from the knowledge base's library info. A new or
@@ -153,16 +152,21 @@ namespace FendeVel.QKB.Chopper
 		}
 		
 		/// <summary>
-		/// Always reports that it can load. The IsLoaded result is not used.
+		/// Reports whether this locale holds the library, so the factory keeps only what it holds.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{ 
-			
-			this.IsLoaded();
-			
-			
-			return true;
+			return this.HeldByLocale();
+		}
+		
+		protected override System.Collections.Generic.IList<string[]> WriteBody()
+		{
+			return new System.Collections.Generic.List<string[]>();
+		}
+		
+		protected override void ReadBody(System.Collections.Generic.IList<string[]> records)
+		{
 		}
 		
 		/// <summary>

@@ -176,8 +176,17 @@ namespace FendeVel.QKB.Grammar
 
 		internal override bool CanLoad()
 		{
-			IsLoaded();
-			return true;
+			// Only a library that this locale holds is kept by the factory.
+			return HeldByLocale();
+		}
+
+		protected override void ReadBody(IList<string[]> records)
+		{
+		}
+
+		protected override IList<string[]> WriteBody()
+		{
+			return new List<string[]>();
 		}
 		#endregion
 
@@ -192,7 +201,6 @@ namespace FendeVel.QKB.Grammar
 		private ISymbols _symbols;
 		private ISymbols _terminals;
 		private ISymbols _nonterminals;
-		private string _owner, _description, _frName;
 	}
 
 }

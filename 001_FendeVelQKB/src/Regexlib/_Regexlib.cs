@@ -25,9 +25,6 @@ namespace FendeVel.QKB.Regexlib
 		/// </summary>
 		private IList<WeakReference> _enums;
 		private bool _prepared;
-		private string _owner;
-		private string _description;
-		private string _frName;
 
 #endregion Private Instance Fields
 
@@ -302,9 +299,17 @@ namespace FendeVel.QKB.Regexlib
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal override bool CanLoad()
 		{
-			// asking for IsLoaded performs the right action already, so we just ask it.
-			this.IsLoaded();
-			return true;
+			// Only a library that this locale holds is kept by the factory.
+			return this.HeldByLocale();
+		}
+
+		protected override void ReadBody(IList<string[]> records)
+		{
+		}
+
+		protected override IList<string[]> WriteBody()
+		{
+			return new List<string[]>();
 		}
 
 		protected bool Prepared

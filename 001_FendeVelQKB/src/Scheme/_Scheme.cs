@@ -52,9 +52,6 @@ namespace FendeVel.QKB.Scheme {
       return GetEnumerator();
     }
     
-    private string _owner;
-    private string _description;
-    private string _frName;
     public override string FriendlyName {
       get {
         // A new or unloaded scheme reports its locally held name; otherwise the name comes from
@@ -84,9 +81,15 @@ namespace FendeVel.QKB.Scheme {
     
     [return: MarshalAs(UnmanagedType.U1)]
     internal override bool CanLoad() {
-      // The result of IsLoaded is ignored; this always reports that loading is possible.
-      IsLoaded();
-      return true;
+      // Only a library that this locale holds is kept by the factory.
+      return HeldByLocale();
+    }
+    
+    protected override void ReadBody(IList<string[]> records) {
+    }
+    
+    protected override IList<string[]> WriteBody() {
+      return new List<string[]>();
     }
     
     internal IEntry GetEntry(string data, string standard) {

@@ -50,9 +50,6 @@ namespace FendeVel.QKB.Vocab {
       }
     }
     
-    private string _owner;
-    private string _description;
-    private string _frName;
     public override string FriendlyName {
       get {
         return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name as string) ?? "";
@@ -82,9 +79,15 @@ namespace FendeVel.QKB.Vocab {
     
     [return: MarshalAs(UnmanagedType.U1)]
     internal override bool CanLoad() {
-      // The result of IsLoaded is ignored; this always reports that loading is possible.
-      IsLoaded();
-      return true;
+      // Only a library that this locale holds is kept by the factory.
+      return HeldByLocale();
+    }
+    
+    protected override void ReadBody(IList<string[]> records) {
+    }
+    
+    protected override IList<string[]> WriteBody() {
+      return new List<string[]>();
     }
     
     [HandleProcessCorruptedStateExceptions]
