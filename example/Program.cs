@@ -1,5 +1,7 @@
 using System;
 using FendeVel.QKB;
+using FendeVel.QKB.Phonetx;
+using FendeVel.QKB.Regexlib;
 
 /// <summary>
 /// Opens the knowledge base folder given first and shows what it makes of the text given after it.
@@ -31,6 +33,8 @@ internal static class Program
 			Console.WriteLine("Match code at 50: " + match.Matchcode(text, 50) + ", at 85: " + match.Matchcode(text, 85));
 			foreach (ILibrary library in locale.GetLibraries(true))
 				Console.WriteLine("Library " + library.Subtype.Name + " " + library.Name + ": " + library.FriendlyName + " in " + library.Locale.ISOName);
+			Console.WriteLine("Phonetx english: " + ((IPhonetx)locale.GetLibrary("english", LibraryType.Phonetx, true)).Apply(text));
+			Console.WriteLine("Regexlib cleanup: " + ((IRegexlib)locale.GetLibrary("cleanup", LibraryType.Regex, true)).Apply(text));
 		}
 		return 0;
 	}

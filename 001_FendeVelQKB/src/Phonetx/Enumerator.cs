@@ -88,9 +88,8 @@ namespace FendeVel.QKB.Phonetx
 		internal Enumerator(IPhonetx phonetx)
 		{
 			_phonetx = phonetx;
-			_valid = false;
-			_count = 0;
-			_index = -1;
+			// Ready at once, so foreach can use it without a Reset first.
+			Reset();
 		}
 		#region IEnumerator Members
 

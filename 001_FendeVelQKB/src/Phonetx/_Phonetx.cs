@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
+using System.Text.RegularExpressions;
 
 using FendeVel.QKB;
 
@@ -24,6 +25,15 @@ namespace FendeVel.QKB.Phonetx
 		/// </summary>
 		private IList<WeakReference> _enums;
 		private bool _prepared;
+		/// <summary>
+		/// The rules' expressions compiled in list order, valid while Prepared holds.
+		/// </summary>
+		private IList<Regex> _compiled;
+		/// <summary>
+		/// The most rule applications one Apply makes, so rewind and reset flags cannot loop
+		/// forever.
+		/// </summary>
+		private const int MaxPasses = 1000;
 
 #endregion Private Instance Fields
 
@@ -260,14 +270,52 @@ namespace FendeVel.QKB.Phonetx
 			this.InvalidateEnumerators();
 		}
 
+		/// <summary>
+		/// Applies the rules in list order, each replacing the matches of its expression. A rule
+		/// that changed the text is applied again with its rewind flag, or starts the rules over
+		/// with its reset flag; the ignore flag matches without regard to case.
+		/// </summary>
 		public virtual string Apply(string input)
 		{
-			throw new System.NotImplementedException();
+			if(!this.Prepared)
+			{
+				this._compiled = new List<Regex>();
+				foreach(IRule rule in this._rules)
+				{
+					this._compiled.Add(new Regex(rule.Expression, rule.IgnoreFlag ? RegexOptions.IgnoreCase | RegexOptions.CultureInvariant : RegexOptions.None));
+				}
+				this.Prepared = true;
+			}
+
+			string text = input;
+			int index = 0;
+			for(int pass = 0; pass < MaxPasses && index < this._rules.Count; pass++)
+			{
+				IRule rule = this._rules[index];
+				string result = this._compiled[index].Replace(text, rule.Substitution);
+				bool changed = (result != text);
+				text = result;
+				if(changed && rule.ResetFlag)
+				{
+					index = 0;
+				}
+				else if(!(changed && rule.RewindFlag))
+				{
+					index++;
+				}
+			}
+
+			GC.KeepAlive(this);
+			return text;
 		}
 
 		public virtual void Clear()
 		{
-			throw new System.NotImplementedException();
+			this._rules.Clear();
+
+			this.Modified = true;
+			this.Prepared = false;
+			this.InvalidateEnumerators();
 		}
 
 #endregion Public Instance Methods
@@ -322,13 +370,33 @@ namespace FendeVel.QKB.Phonetx
 			return this.HeldByLocale();
 		}
 
+		/// <summary>
+		/// Reads "rule", expression, substitution, priority and the flags as InternalFlags gives
+		/// them.
+		/// </summary>
 		protected override void ReadBody(IList<string[]> records)
 		{
+			this._rules.Clear();
+			foreach(string[] fields in records)
+			{
+				if(fields[0] == "rule")
+				{
+					uint flags = uint.Parse(fields[4]);
+					this._rules.Add(new _Rule(this, fields[1], fields[2], int.Parse(fields[3]), (flags & 1) != 0, (flags & 2) != 0, (flags & 4) != 0));
+				}
+			}
+			this.Prepared = false;
+			this.InvalidateEnumerators();
 		}
 
 		protected override IList<string[]> WriteBody()
 		{
-			return new List<string[]>();
+			IList<string[]> records = new List<string[]>();
+			foreach(IRule rule in this._rules)
+			{
+				records.Add(new string[] { "rule", rule.Expression, rule.Substitution, rule.Priority.ToString(), ((_Rule)rule).InternalFlags.ToString() });
+			}
+			return records;
 		}
 
 		private void InvalidateEnumerators()

@@ -100,9 +100,23 @@ namespace FendeVel.QKB.Phonetx
 				_ignoreFlag = value;
 			}
 		}
+		/// <summary>
+		/// True when the expression is a regular expression that compiles.
+		/// </summary>
 		internal bool Valid
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				try
+				{
+					new System.Text.RegularExpressions.Regex(_expression);
+					return true;
+				}
+				catch (ArgumentException)
+				{
+					return false;
+				}
+			}
 		}
 		/// <summary>
 		/// Gets the Phonetx object for this rule.

@@ -95,15 +95,12 @@ namespace FendeVel.QKB.Regexlib
 		{
 		}
 		/// <summary>
-		/// A new enumerator starts invalid, so MoveNext and Rule throw QKBException until Reset has
-		/// been called.
+		/// A new enumerator is reset at once, so foreach can use it without a Reset first.
 		/// </summary>
 		internal Enumerator(IRegexlib regexlib)
 		{
 			_regexlib = regexlib;
-			_valid = false;
-			_count = 0;
-			_index = -1;
+			Reset();
 		}
 		#region IEnumerator Members
 

@@ -247,9 +247,19 @@ namespace FendeVel.QKB.Regexlib
 		}
 
 
+		/// <summary>
+		/// Replaces the matches of each rule's expression by its substitution, in list order.
+		/// </summary>
 		public virtual string Apply(string input)
 		{
-			throw new System.NotImplementedException();
+			string text = input;
+			foreach(IRule rule in this._rules)
+			{
+				text = System.Text.RegularExpressions.Regex.Replace(text, rule.Regex, rule.Substitution);
+			}
+
+			GC.KeepAlive(this);
+			return text;
 		}
 
 #endregion Public Instance Methods
@@ -303,13 +313,31 @@ namespace FendeVel.QKB.Regexlib
 			return this.HeldByLocale();
 		}
 
+		/// <summary>
+		/// Reads "rule", expression, substitution and notes.
+		/// </summary>
 		protected override void ReadBody(IList<string[]> records)
 		{
+			this._rules.Clear();
+			foreach(string[] fields in records)
+			{
+				if(fields[0] == "rule")
+				{
+					this._rules.Add(new _Rule(this, fields[1], fields[2], fields[3]));
+				}
+			}
+			this.Prepared = false;
+			this.InvalidateEnumerators();
 		}
 
 		protected override IList<string[]> WriteBody()
 		{
-			return new List<string[]>();
+			IList<string[]> records = new List<string[]>();
+			foreach(IRule rule in this._rules)
+			{
+				records.Add(new string[] { "rule", rule.Regex, rule.Substitution, rule.Notes });
+			}
+			return records;
 		}
 
 		protected bool Prepared

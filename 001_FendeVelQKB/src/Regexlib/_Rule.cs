@@ -56,10 +56,21 @@ namespace FendeVel.QKB.Regexlib
 				return _regexlib;
 			}
 		}
+		/// <summary>
+		/// True when the expression is a regular expression that compiles.
+		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool Validate()
 		{
-			throw new System.NotImplementedException();
+			try
+			{
+				new System.Text.RegularExpressions.Regex(_regex);
+				return true;
+			}
+			catch (ArgumentException)
+			{
+				return false;
+			}
 		}
 		#endregion Properties
 		
