@@ -2,6 +2,7 @@ using System;
 using FendeVel.QKB;
 using FendeVel.QKB.Phonetx;
 using FendeVel.QKB.Regexlib;
+using FendeVel.QKB.Scheme;
 
 /// <summary>
 /// Opens the knowledge base folder given first and shows what it makes of the text given after it.
@@ -35,6 +36,7 @@ internal static class Program
 				Console.WriteLine("Library " + library.Subtype.Name + " " + library.Name + ": " + library.FriendlyName + " in " + library.Locale.ISOName);
 			Console.WriteLine("Phonetx english: " + ((IPhonetx)locale.GetLibrary("english", LibraryType.Phonetx, true)).Apply(text));
 			Console.WriteLine("Regexlib cleanup: " + ((IRegexlib)locale.GetLibrary("cleanup", LibraryType.Regex, true)).Apply(text));
+			Console.WriteLine("Scheme states: " + (((IScheme)locale.GetLibrary("states", LibraryType.Scheme, true)).get_Item(text) ?? "(no standard)"));
 		}
 		return 0;
 	}

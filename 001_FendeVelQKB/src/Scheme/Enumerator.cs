@@ -15,8 +15,8 @@ namespace FendeVel.QKB.Scheme
 		private IScheme _scheme;
 		private uint _count;
 		/// <summary>
-		/// The index is unsigned and starts at zero, not -1, so every comparison with _count in
-		/// MoveNext is unsigned.
+		/// The index is unsigned and starts at zero, not -1: it counts the entries passed, so the
+		/// current entry is the one before it.
 		/// </summary>
 		private uint _index;
 		private IEntry _curr;
@@ -31,13 +31,28 @@ namespace FendeVel.QKB.Scheme
 				return Entry;
 			}
 		}
+		/// <summary>
+		/// The entry that the last MoveNext passed, the one before the index.
+		/// </summary>
 		public IEntry Entry
 		{
-			get { throw new System.NotImplementedException(); }
+			get {
+				if (!_valid)
+					throw new QKBException("Scheme enumerator is invalid.");
+				if (_curr == null)
+					_curr = _scheme.get_Item((int)_index - 1);
+				return _curr;
+			}
 		}
+		/// <summary>
+		/// Resets the enumerator to before the first entry.
+		/// </summary>
 		public virtual void Reset()
 		{
-			throw new System.NotImplementedException();
+			_count = _scheme.Count;
+			_index = 0;
+			_curr = null;
+			_valid = true;
 		}
 		/// <summary>
 		/// Advances the enumerator to the next entry.
@@ -60,7 +75,7 @@ namespace FendeVel.QKB.Scheme
 			// The cached entry is cleared on every advance, so no entry from an earlier position
 			// is kept.
 			_curr = null;
-			return cursor < count;
+			return cursor <= count;
 		}
 		/// <summary>
 		/// Gets an indication whether the enumerator is valid. <span class="keyword"><b><c>true</c></b></span> indicates that the enumerator is valid. <span class="keyword"><b><c>false</c></b></span> indicates that the enumerator is invalid.
@@ -81,16 +96,12 @@ namespace FendeVel.QKB.Scheme
 			_valid = false;
 		}
 		/// <summary>
-		/// Starts invalid with the index at zero, so MoveNext throws QKBException until _valid is
-		/// set again.
+		/// Starts reset, so foreach can use it without a Reset first.
 		/// </summary>
 		internal Enumerator(IScheme scheme)
 		{
 			_scheme = scheme;
-			_count = 0;
-			_index = 0;
-			_curr = null;
-			_valid = false;
+			Reset();
 		}
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{

@@ -15,6 +15,14 @@ namespace FendeVel.QKB.Scheme {
     internal _Scheme(ISession session, string name, ILocale loc) : base(session, name, loc, LibraryType.Scheme) {
     }
 
+    /// <summary>
+    /// The entries in order, each data with its standard.
+    /// </summary>
+    private List<KeyValuePair<string, string>> _entries = new List<KeyValuePair<string, string>>();
+    private HashSet<IScheme.Option> _options = new HashSet<IScheme.Option>();
+    private IMatchDefn _matchDefn;
+    private uint _sensitivity = 85;
+
     private IDictionary<string, WeakReference> _refs = null;
     private uint _numRefChecks = 0;
     public virtual IEnumerator<IEntry> GetEnumerator() {
@@ -85,11 +93,37 @@ namespace FendeVel.QKB.Scheme {
       return HeldByLocale();
     }
     
+    /// <summary>
+    /// Reads the options that are on, the match definition by name through the locale, the
+    /// sensitivity and the entries.
+    /// </summary>
     protected override void ReadBody(IList<string[]> records) {
+      _entries.Clear();
+      _options.Clear();
+      _matchDefn = null;
+      foreach (string[] fields in records) {
+        if (fields[0] == "option")
+          _options.Add((IScheme.Option)Enum.Parse(typeof(IScheme.Option), fields[1]));
+        else if (fields[0] == "matchdefn")
+          _matchDefn = (IMatchDefn)Locale.GetDefinition(fields[1], DefinitionType.Match, true);
+        else if (fields[0] == "sensitivity")
+          _sensitivity = uint.Parse(fields[1]);
+        else if (fields[0] == "entry")
+          _entries.Add(new KeyValuePair<string, string>(fields[1], fields[2]));
+      }
+      InvalidateEnumerators();
     }
     
     protected override IList<string[]> WriteBody() {
-      return new List<string[]>();
+      IList<string[]> records = new List<string[]>();
+      foreach (IScheme.Option option in _options)
+        records.Add(new string[] {"option", option.ToString()});
+      if (_matchDefn != null)
+        records.Add(new string[] {"matchdefn", _matchDefn.Name});
+      records.Add(new string[] {"sensitivity", _sensitivity.ToString()});
+      foreach (KeyValuePair<string, string> entry in _entries)
+        records.Add(new string[] {"entry", entry.Key, entry.Value});
+      return records;
     }
     
     internal IEntry GetEntry(string data, string standard) {
@@ -121,7 +155,7 @@ namespace FendeVel.QKB.Scheme {
       }
       [param: MarshalAs(UnmanagedType.U1)]
       set {
-        throw new NotImplementedException();
+        _batchMode = value;
       }
     }
     
@@ -145,42 +179,115 @@ namespace FendeVel.QKB.Scheme {
       this[data] = standard;
     }
     public virtual IEntry get_Item(int index) {
-      throw new NotImplementedException();
+      KeyValuePair<string, string> entry = _entries[index];
+      return GetEntry(entry.Key, entry.Value);
     }
+    /// <summary>
+    /// The standard of the data, or null when the scheme has no such data.
+    /// </summary>
     string IScheme.get_Item(string data) {
-      throw new NotImplementedException();
+      int index = IndexOf(data);
+      return (index == -1)? null: _entries[index].Value;
     }
     public virtual uint Count {
-      get { throw new NotImplementedException(); }
+      get {
+        return (uint)_entries.Count;
+      }
     }
     public virtual IMatchDefn MatchDefn {
-      get { throw new NotImplementedException(); }
-      set { throw new NotImplementedException(); }
+      get {
+        return _matchDefn;
+      }
+      set {
+        _matchDefn = value;
+        OnChanged();
+      }
     }
     public virtual uint Sensitivity {
-      get { throw new NotImplementedException(); }
-      set { throw new NotImplementedException(); }
+      get {
+        return _sensitivity;
+      }
+      set {
+        _sensitivity = value;
+        OnChanged();
+      }
     }
     bool IScheme.this[IScheme.Option option] {
       [return: MarshalAs(UnmanagedType.U1)]
-      get { throw new NotImplementedException(); }
+      get {
+        return _options.Contains(option);
+      }
       [param: MarshalAs(UnmanagedType.U1)]
-      set { throw new NotImplementedException(); }
+      set {
+        if (value)
+          _options.Add(option);
+        else
+          _options.Remove(option);
+        OnChanged();
+      }
     }
     public virtual void Clear() {
-      throw new NotImplementedException();
+      _entries.Clear();
+      OnChanged();
     }
+    /// <summary>
+    /// Data that the scheme holds already is refused unless the AllowDups option is on.
+    /// </summary>
     public virtual void Add(string data, string standard) {
-      throw new NotImplementedException();
+      if (!_options.Contains(IScheme.Option.AllowDups) && Has(data))
+        throw new QKBException("Data already exists in scheme.");
+      _entries.Add(new KeyValuePair<string, string>(data, standard));
+      OnChanged();
     }
     public virtual void Remove(string data) {
-      throw new NotImplementedException();
+      int index = IndexOf(data);
+      if (index == -1)
+        throw new QKBException("Data not found in scheme.");
+      _entries.RemoveAt(index);
+      OnChanged();
     }
+    /// <summary>
+    /// The position of the first entry whose data matches, or -1. Data match when equal, when
+    /// equal but for case with CaseIns on, or when their match codes at Sensitivity are equal with
+    /// MatchDefn on and a match definition set.
+    /// </summary>
     internal int IndexOf(string data) {
-      throw new NotImplementedException();
+      bool matchCodes = _options.Contains(IScheme.Option.MatchDefn) && _matchDefn != null;
+      string code = matchCodes? _matchDefn.Matchcode(data, _sensitivity): null;
+      StringComparison comparison = _options.Contains(IScheme.Option.CaseIns)? StringComparison.OrdinalIgnoreCase: StringComparison.Ordinal;
+      for (int i = 0; i < _entries.Count; i++) {
+        string other = _entries[i].Key;
+        if (string.Equals(other, data, comparison) || (matchCodes && _matchDefn.Matchcode(other, _sensitivity) == code))
+          return i;
+      }
+      return -1;
     }
+    /// <summary>
+    /// Drops the references to entries that have been collected; unless forced, only on every
+    /// hundredth call, since it walks every reference.
+    /// </summary>
     private void CleanReferences([MarshalAs(UnmanagedType.U1)] bool force) {
-      throw new NotImplementedException();
+      if (_refs == null)
+        _refs = new Dictionary<string, WeakReference>();
+      _numRefChecks++;
+      if (!force && _numRefChecks % 100 != 0)
+        return;
+      List<string> dead = new List<string>();
+      foreach (KeyValuePair<string, WeakReference> reference in _refs) {
+        if (reference.Value.Target == null)
+          dead.Add(reference.Key);
+      }
+      foreach (string id in dead)
+        _refs.Remove(id);
+    }
+    /// <summary>
+    /// Every change marks the scheme modified, drops dead entry references and stops live
+    /// enumerators.
+    /// </summary>
+    private void OnChanged() {
+      Modified = true;
+      CleanReferences(true);
+      InvalidateEnumerators();
     }
     
     
