@@ -3,6 +3,7 @@ using FendeVel.QKB;
 using FendeVel.QKB.Phonetx;
 using FendeVel.QKB.Regexlib;
 using FendeVel.QKB.Scheme;
+using FendeVel.QKB.Vocab;
 
 /// <summary>
 /// Opens the knowledge base folder given first and shows what it makes of the text given after it.
@@ -37,6 +38,15 @@ internal static class Program
 			Console.WriteLine("Phonetx english: " + ((IPhonetx)locale.GetLibrary("english", LibraryType.Phonetx, true)).Apply(text));
 			Console.WriteLine("Regexlib cleanup: " + ((IRegexlib)locale.GetLibrary("cleanup", LibraryType.Regex, true)).Apply(text));
 			Console.WriteLine("Scheme states: " + (((IScheme)locale.GetLibrary("states", LibraryType.Scheme, true)).get_Item(text) ?? "(no standard)"));
+			IVocab vocab = (IVocab)locale.GetLibrary("names", LibraryType.Vocab, true);
+			foreach (string part in qkb.GenericUppercase(text).Split(new[] { ' ', ',', '.' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				IWord word = vocab.Words[part];
+				Console.Write("Vocab names " + part + ":");
+				foreach (IWordCategory category in word == null ? new IWordCategory[0] : word.Categories)
+					Console.Write(" " + category.Category.Name + " (" + category.Likelihood + ")");
+				Console.WriteLine(word == null ? " (not a word)" : "");
+			}
 		}
 		return 0;
 	}

@@ -47,6 +47,15 @@ namespace FendeVel.QKB
             return c;
         }
 
+        /// <summary>
+        /// The category of the abbreviation, made under the name given when there is none yet,
+        /// so one abbreviation is one category object across the session's libraries.
+        /// </summary>
+        public ICategory Register(string name, string abbr)
+        {
+            return Get(abbr) ?? New(name, abbr);
+        }
+
         public void Remove(string abbr)
         {
             // Removing an absent abbreviation does nothing.

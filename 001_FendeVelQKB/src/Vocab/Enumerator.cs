@@ -11,17 +11,15 @@ namespace FendeVel.QKB.Vocab
         #region Constructors, Destructors
 
         /// <summary>
-        /// Starts with no current word (_curr is null), a zero backed position and count, and the
-        /// flag clear.
+        /// Starts valid and reset, with no current word (_curr is null), so foreach can use it at
+        /// once.
         /// </summary>
         internal Enumerator(IVocab vocab)
         {
             _vocab = vocab;
-            _backedIndex = 0;
-            _backedCount = 0;
-            _cachedIter = null;
             _curr = null;
-            _valid = false;
+            _valid = true;
+            Reset();
         } // construtor
 
         #endregion
@@ -63,9 +61,30 @@ namespace FendeVel.QKB.Vocab
             GC.KeepAlive(this);
         } // Enumerator::Reset
 
+        /// <summary>
+        /// Moves to the next backed word that is not removed or changed, then to the next pending
+        /// word.
+        /// </summary>
         public virtual bool MoveNext()
         {
-            throw new System.NotImplementedException();
+            if (!_valid)
+                throw new QKBException("Vocab enumerator is invalid.");
+
+            _Words words = (_Words)(_vocab.Words);
+            while (_backedIndex < _backedCount)
+            {
+                string str = ((_Vocab)_vocab).BackedWords[(int)_backedIndex][1];
+                _backedIndex++;
+                if (!words.ToRemove.Contains(str))
+                {
+                    _curr = str;
+                    return true;
+                }
+            }
+
+            _curr = _cachedIter.MoveNext() ? _cachedIter.Current.Key : null;
+            GC.KeepAlive(this);
+            return _curr != null;
         }
 
         #endregion

@@ -18,6 +18,7 @@ namespace FendeVel.QKB.Vocab {
       // not keep its resources.
       bool complete = false;
       try {
+        SetBacked(new List<string[]>());
         _categories = new _Categories(this);
         _words = new _Words(this);
         complete = true;
@@ -29,6 +30,14 @@ namespace FendeVel.QKB.Vocab {
     
     private ICategories _categories;
     private IWords _words;
+    /// <summary>
+    /// The vocabulary as its file holds it, or as the last save wrote it: the category records
+    /// that _Categories has not read yet, and the word records that _Words keeps its pending
+    /// changes against, with the position of each word.
+    /// </summary>
+    internal IList<string[]> BackedCategories { get; private set; }
+    internal IList<string[]> BackedWords { get; private set; }
+    internal IDictionary<string, int> BackedPositions { get; private set; }
     public virtual IEnumerator<IWord> GetEnumerator() {
       // Enumerating a vocab enumerates its words, not its categories.
       IEnumerator<IWord> returnValue = _words.GetEnumerator();
@@ -83,11 +92,59 @@ namespace FendeVel.QKB.Vocab {
       return HeldByLocale();
     }
     
+    /// <summary>
+    /// The records become the backed state; pending changes are dropped.
+    /// </summary>
     protected override void ReadBody(IList<string[]> records) {
+      SetBacked(records);
+      ((_Words)_words).Clear(true);
+      ((_Categories)_categories).Clear();
     }
     
+    /// <summary>
+    /// Writes the categories, then the backed words that are not removed or changed, then the
+    /// pending words, each with its categories and likelihoods.
+    /// </summary>
     protected override IList<string[]> WriteBody() {
-      return new List<string[]>();
+      IList<string[]> records = new List<string[]>();
+      foreach (ICategory cat in _categories)
+        records.Add(new string[] {"category", cat.Abbreviation, cat.Name});
+      _Words words = (_Words)_words;
+      foreach (string[] record in BackedWords) {
+        if (!words.ToRemove.Contains(record[1]))
+          records.Add(record);
+      }
+      foreach (IWord word in words.ToAdd.Values) {
+        List<string> fields = new List<string> {"word", word.Str};
+        foreach (IWordCategory wc in word.Categories)
+          fields.Add(wc.Category.Abbreviation + ":" + wc.Likelihood);
+        records.Add(fields.ToArray());
+      }
+      return records;
+    }
+    
+    /// <summary>
+    /// After a save under its own name, the saved file is the new backed state and nothing is
+    /// pending.
+    /// </summary>
+    public override void SaveAs(string path, string name, string frName, string desc) {
+      base.SaveAs(path, name, frName, desc);
+      if (name == Name)
+        ReadBody(WriteBody());
+    }
+    
+    private void SetBacked(IList<string[]> records) {
+      BackedCategories = new List<string[]>();
+      BackedWords = new List<string[]>();
+      BackedPositions = new Dictionary<string, int>();
+      foreach (string[] fields in records) {
+        if (fields[0] == "category")
+          BackedCategories.Add(fields);
+        else if (fields[0] == "word") {
+          BackedPositions[fields[1]] = BackedWords.Count;
+          BackedWords.Add(fields);
+        }
+      }
     }
     
     [HandleProcessCorruptedStateExceptions]
@@ -103,6 +160,7 @@ namespace FendeVel.QKB.Vocab {
     }
     
     public virtual void Clear() {
+      SetBacked(new List<string[]>());
       ((_Words)_words).Clear(true);
       ((_Categories)_categories).Clear();
       // The vocab is marked modified so that the cleared state counts as a change.
@@ -193,13 +251,42 @@ namespace FendeVel.QKB.Vocab {
     }
     
     public virtual uint Count {
-      get { throw new System.NotImplementedException(); }
+      get {
+        if (_cats.Count == 0)
+          Update();
+        return (uint)_cats.Count;
+      }
     }
     public virtual void Remove(ICategory category) {
-      throw new System.NotImplementedException();
+      if (_cats.Count == 0)
+        Update();
+      if (!_cats.Remove(category.Abbreviation))
+        throw new QKBException("Category not found in vocab.");
+      ((_Qbject)_vocab).Modified = true;
+      GC.KeepAlive(this);
     }
+    /// <summary>
+    /// The vocabulary's category of the abbreviation; one that the vocabulary does not list is
+    /// registered under its abbreviation.
+    /// </summary>
+    internal ICategory Find(string abbr) {
+      ICategory cat;
+      if (_cats.Count == 0)
+        Update();
+      if (!_cats.TryGetValue(abbr, out cat))
+        cat = ((_QKB)_vocab.Session.QKB).Categories.Register(abbr, abbr);
+      return cat;
+    }
+    /// <summary>
+    /// Reads the categories that the vocabulary's file lists and has not handed over yet,
+    /// registering each in the session's category manager.
+    /// </summary>
     private void Update() {
-      throw new System.NotImplementedException();
+      _Vocab vocab = (_Vocab)_vocab;
+      foreach (string[] record in vocab.BackedCategories)
+        _cats[record[1]] = ((_QKB)vocab.Session.QKB).Categories.Register(record[2], record[1]);
+      vocab.BackedCategories.Clear();
+      GC.KeepAlive(this);
     }
     
     internal void Clear() {

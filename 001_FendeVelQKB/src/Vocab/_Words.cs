@@ -90,9 +90,44 @@ namespace FendeVel.QKB.Vocab
             return this.GetEnumerator();
         }
 
+        /// <summary>
+        /// A pending word, else a backed word with its categories, else null; a name removed is
+        /// null. The same object comes back while it lives.
+        /// </summary>
         public virtual IWord this[string str]
         {
-            get { throw new System.NotImplementedException(); }
+            get
+            {
+                IWord word;
+                if (_toAdd.TryGetValue(str, out word))
+                    return word;
+                if (!FindBackedWordInfo(str, 0, 0))
+                    return null;
+
+                CleanReferences(false);
+                WeakReference wr;
+                if (_refs.TryGetValue(str, out wr))
+                {
+                    word = (IWord)wr.Target;
+                    if (word != null)
+                        return word;
+                }
+
+                _Vocab vocab = (_Vocab)_vocab;
+                string[] record = vocab.BackedWords[vocab.BackedPositions[str]];
+                IList<IWordCategory> cats = new List<IWordCategory>();
+                for (int i = 2; i < record.Length; i++)
+                {
+                    int colon = record[i].LastIndexOf(':');
+                    IVocab.Likelihood like = (IVocab.Likelihood)Enum.Parse(typeof(IVocab.Likelihood), record[i].Substring(colon + 1));
+                    cats.Add(new _WordCategory(like, ((_Categories)_vocab.Categories).Find(record[i].Substring(0, colon))));
+                }
+                word = new _Word(_vocab, this, str, cats);
+                _refs[str] = new WeakReference(word);
+
+                GC.KeepAlive(this);
+                return word;
+            }
         }
 
         public virtual uint Count
@@ -191,19 +226,47 @@ namespace FendeVel.QKB.Vocab
             GC.KeepAlive(this);
         } // Words::Remove
 
+        /// <summary>
+        /// The number of backed words, those removed or changed since included.
+        /// </summary>
         internal uint GetBackedCount()
         {
-            throw new System.NotImplementedException();
+            return (uint)((_Vocab)_vocab).BackedWords.Count;
         }
 
+        /// <summary>
+        /// Whether a backed word of this name stands at a position from first on, within count
+        /// positions (0 for all), and no removal is pending for it.
+        /// </summary>
         internal Boolean FindBackedWordInfo(string str, int first, int count)
         {
-            throw new System.NotImplementedException();
+            int position;
+            if (!((_Vocab)_vocab).BackedPositions.TryGetValue(str, out position) || _toRemove.Contains(str))
+                return false;
+            return position >= first && (count == 0 || position < first + count);
         }
 
+        /// <summary>
+        /// Drops the references to words that have been collected; unless forced, only on every
+        /// hundredth call, since it walks every reference.
+        /// </summary>
         private void CleanReferences(Boolean force)
         {
-            throw new System.NotImplementedException();
+            _numRefChecks++;
+            if (!force && _numRefChecks % 100 != 0)
+                return;
+
+            List<string> deadRefs = new List<string>();
+            foreach (KeyValuePair<string, WeakReference> tmp_ref in _refs)
+            {
+                if (tmp_ref.Value.Target == null)
+                    deadRefs.Add(tmp_ref.Key);
+            }
+
+            foreach (string deadRef in deadRefs)
+            {
+                _refs.Remove(deadRef);
+            }
         }
 
         #endregion IWords Members
@@ -282,6 +345,8 @@ namespace FendeVel.QKB.Vocab
 
             if (refsToo)
                 _refs.Clear();
+            // Enumerators over the collection stop, since what they walk is gone.
+            InvalidateEnumerators();
             GC.KeepAlive(this);
         }
 
