@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using FendeVel.QKB;
+using FendeVel.QKB.Grammar;
 using FendeVel.QKB.Phonetx;
 using FendeVel.QKB.Regexlib;
 using FendeVel.QKB.Scheme;
@@ -46,6 +48,11 @@ internal static class Program
 				foreach (IWordCategory category in word == null ? new IWordCategory[0] : word.Categories)
 					Console.Write(" " + category.Category.Name + " (" + category.Likelihood + ")");
 				Console.WriteLine(word == null ? " (not a word)" : "");
+			}
+			foreach (ISymbol symbol in ((IGrammar)locale.GetLibrary("names", LibraryType.Grammar, true)).Nonterminals)
+			{
+				foreach (var rule in symbol.Rules)
+					Console.WriteLine("Grammar names " + symbol.Category.Abbreviation + " (" + rule.Priority + "): " + string.Join(" ", rule.Select(part => part.Category.Abbreviation)));
 			}
 		}
 		return 0;

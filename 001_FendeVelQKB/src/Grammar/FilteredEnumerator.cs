@@ -64,8 +64,8 @@ namespace FendeVel.QKB.Grammar
 		{
 			_basis = basis;
 			_filter = filter;
-			_index = -1;
-			_count = 0;
+			// Ready at once, so foreach can use it without a Reset first.
+			Reset();
 		}
 		private ISymbols _basis;
 		private ISymbolFilter _filter;

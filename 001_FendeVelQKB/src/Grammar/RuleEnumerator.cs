@@ -54,6 +54,8 @@ namespace FendeVel.QKB.Grammar
 		internal RuleEnumerator(IRules rules)
 		{
 			_rules = rules;
+			// Ready at once, so foreach can use it without a Reset first.
+			Reset();
 		}
 		private IRules _rules;
 		private int _index;

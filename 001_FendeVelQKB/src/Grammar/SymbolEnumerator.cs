@@ -54,6 +54,8 @@ namespace FendeVel.QKB.Grammar
 		internal SymbolEnumerator(ISymbols syms)
 		{
 			_syms = syms;
+			// Ready at once, so foreach can use it without a Reset first.
+			Reset();
 		}
 		private ISymbols _syms;
 		private int _index;

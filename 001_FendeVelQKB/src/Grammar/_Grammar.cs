@@ -180,13 +180,47 @@ namespace FendeVel.QKB.Grammar
 			return HeldByLocale();
 		}
 
+		/// <summary>
+		/// Reads the symbols, each category registered in the session's category manager, then
+		/// the rules: parent, priority and the symbols' abbreviations.
+		/// </summary>
 		protected override void ReadBody(IList<string[]> records)
 		{
+			CategoryMgr categories = ((_QKB)Session.QKB).Categories;
+			IList<ISymbol> symbols = new List<ISymbol>();
+			foreach (string[] fields in records)
+			{
+				if (fields[0] == "symbol")
+					symbols.Add(new _Symbol(this, categories.Register(fields[2], fields[1])));
+			}
+			((_Symbols)_symbols).Read(symbols);
+			foreach (string[] fields in records)
+			{
+				if (fields[0] != "rule")
+					continue;
+				string[] abbrs = fields[3].Split(' ');
+				IRule rule = this[fields[1]].Rules.Add((Priority)Enum.Parse(typeof(Priority), fields[2]), this[abbrs[0]]);
+				for (int i = 1; i < abbrs.Length; i++)
+					rule.Add(this[abbrs[i]]);
+			}
 		}
 
 		protected override IList<string[]> WriteBody()
 		{
-			return new List<string[]>();
+			IList<string[]> records = new List<string[]>();
+			foreach (ISymbol symbol in Symbols)
+				records.Add(new string[] { "symbol", symbol.Category.Abbreviation, symbol.Category.Name });
+			foreach (ISymbol symbol in Symbols)
+			{
+				foreach (IRule rule in symbol.Rules)
+				{
+					List<string> abbrs = new List<string>();
+					foreach (ISymbol part in rule)
+						abbrs.Add(part.Category.Abbreviation);
+					records.Add(new string[] { "rule", symbol.Category.Abbreviation, rule.Priority.ToString(), string.Join(" ", abbrs) });
+				}
+			}
+			return records;
 		}
 		#endregion
 

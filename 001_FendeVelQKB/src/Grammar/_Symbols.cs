@@ -93,20 +93,52 @@ namespace FendeVel.QKB.Grammar
 			}
 		}
 
+		/// <summary>
+		/// Indexes the grammar's symbols, kept in order, by their categories.
+		/// </summary>
 		internal void Refresh()
 		{
-			throw new System.NotImplementedException();
+			if ((_symbols == null))
+			{
+				_symbols = new List<ISymbol>();
+			}
+			_cache = new Dictionary<ICategory, ISymbol>();
+			foreach (ISymbol symbol in _symbols)
+			{
+				_cache[symbol.Category] = symbol;
+			}
+		}
+
+		/// <summary>
+		/// Replaces the symbols with those read from the grammar's file.
+		/// </summary>
+		internal void Read(IList<ISymbol> symbols)
+		{
+			_symbols = symbols;
+			Refresh();
 		}
 
 		/// <seealso cref="ISymbols.Add(ICategory)"/>
 		public virtual ISymbol Add(ICategory category)
 		{
-			throw new System.NotImplementedException();
+			if (Has(category))
+			{
+				throw (new QKBException(("Symbol already exists: " + category.Abbreviation)));
+			}
+			ISymbol result = new _Symbol(this._grammar, category);
+			_symbols.Add(result);
+			_cache[category] = result;
+			((_Grammar)this._grammar).Modified = true;
+			return result;
 		}
 
 		/// <seealso cref="ISymbols.Has(ICategory)"/>
 		public virtual bool Has(ICategory category)
 		{
+			if ((_cache == null))
+			{
+				Refresh();
+			}
 			bool result = _cache.ContainsKey(category);
 			return result;
 		}
@@ -129,6 +161,10 @@ namespace FendeVel.QKB.Grammar
 		protected ISymbol Lookup(ICategory category)
 		{
 			ISymbol result = null;
+			if ((_cache == null))
+			{
+				Refresh();
+			}
 			// On a miss, Refresh runs once and the lookup is tried again, since the symbol set can
 			// grow after it was last loaded. A category still missing after that returns null, not
 			// an exception.
