@@ -61,6 +61,8 @@ namespace FendeVel.QKB.Tests
 			{
 				IQKB qkb = kb.Open().QKB;
 				Assert.Null(qkb.GetAvailableLibraryInfoFor("arrived", LibraryType.Grammar));
+				// The watcher needs a moment to reach the kind folders after connecting.
+				Thread.Sleep(500);
 				string source = Path.GetTempFileName();
 				File.WriteAllText(source, "locale=en\nname=Arrived\n\n");
 				File.Copy(source, Path.Combine(kb.Folder, "grammar", "arrived.qkb"));

@@ -14,7 +14,7 @@ namespace FendeVel.QKB.Tests
 		{
 			using (var kb = new SampleKnowledgeBase())
 			{
-				IConnection connection = kb.Host.Connect(kb.Folder);
+				IConnection connection = kb.Connect();
 				ISession first = connection.CreateSession(false);
 				ISession second = connection.CreateSession(false);
 				Assert.False(first.IsEdit);
@@ -22,7 +22,7 @@ namespace FendeVel.QKB.Tests
 				Assert.Same(first.QKB, first.QKB);
 				Assert.Equal("Other sessions active.", Assert.Throws<QKBException>(() => connection.CreateSession(true)).Comment);
 
-				IConnection other = kb.Host.Connect(kb.Folder);
+				IConnection other = kb.Connect();
 				Assert.True(other.CreateSession(true).IsEdit);
 				Assert.Equal("Edit session already active.", Assert.Throws<QKBException>(() => other.CreateSession(false)).Comment);
 			}

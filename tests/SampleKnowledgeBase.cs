@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using FendeVel.QKB;
 
@@ -25,9 +26,21 @@ namespace FendeVel.QKB.Tests
 				File.Copy(file, file.Replace(source, Folder));
 		}
 
+		private readonly List<IConnection> _connections = new List<IConnection>();
+
+		/// <summary>
+		/// A connection to the copy, disposed with it, so its folder watcher stops.
+		/// </summary>
+		public IConnection Connect()
+		{
+			IConnection connection = Host.Connect(Folder);
+			_connections.Add(connection);
+			return connection;
+		}
+
 		public ISession Open(bool edit = false)
 		{
-			return Host.Connect(Folder).CreateSession(edit);
+			return Connect().CreateSession(edit);
 		}
 
 		/// <summary>
@@ -42,6 +55,7 @@ namespace FendeVel.QKB.Tests
 
 		public void Dispose()
 		{
+			_connections.ForEach(connection => connection.Dispose());
 			Directory.Delete(Folder, true);
 		}
 	}

@@ -189,6 +189,9 @@ namespace FendeVel.QKB
 		private void Monitor(object o, DoWorkEventArgs e)
 		{
 			FileSystemEventArgs change = (FileSystemEventArgs)e.Argument;
+			// A write comes as a burst of events, those after the first dropped while this runs;
+			// waiting for the burst to end lets the refresh read what the writer left.
+			Thread.Sleep(100);
 			string folder = Path.GetFullPath(Path.GetDirectoryName(change.FullPath));
 			for (int type = 8; type <= 13; type++)
 			{
@@ -205,7 +208,20 @@ namespace FendeVel.QKB
 				}
 				string shortFile = RemoveEncryptedExtension(Path.GetFileName(change.FullPath));
 				VaultFile changed = new VaultFile(null, change.FullPath, type, shortFile, null);
-				foreach (VaultFile file in GetObjects(null, QbjectType.Library, subtype, true))
+				IList<VaultFile> files = null;
+				// The program that writes the file may still hold it; reading waits for it, a while.
+				for (int attempt = 0; files == null; attempt++)
+				{
+					try
+					{
+						files = GetObjects(null, QbjectType.Library, subtype, true);
+					}
+					catch (IOException) when (attempt < 50)
+					{
+						Thread.Sleep(20);
+					}
+				}
+				foreach (VaultFile file in files)
 				{
 					if (file.ShortFile == shortFile)
 						changed = file;

@@ -54,7 +54,9 @@ namespace FendeVel.QKB
 		{
 			if (A_0)
 			{
-				// Only drops references; the sessions and the vault are not disposed here.
+				// The sessions are only dropped; the vault, which the connection owns, stops
+				// watching its folder.
+				_vault.Dispose();
 				_sessions = null;
 				_vault = null;
 			}
