@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using FendeVel.QKB;
+using FendeVel.QKB.Chopper;
 using FendeVel.QKB.Grammar;
 using FendeVel.QKB.Phonetx;
 using FendeVel.QKB.Regexlib;
@@ -40,6 +41,7 @@ internal static class Program
 			Console.WriteLine("Phonetx english: " + ((IPhonetx)locale.GetLibrary("english", LibraryType.Phonetx, true)).Apply(text));
 			Console.WriteLine("Regexlib cleanup: " + ((IRegexlib)locale.GetLibrary("cleanup", LibraryType.Regex, true)).Apply(text));
 			Console.WriteLine("Scheme states: " + (((IScheme)locale.GetLibrary("states", LibraryType.Scheme, true)).get_Item(text) ?? "(no standard)"));
+			Console.WriteLine("Chopper basic: " + string.Join(" | ", ((IChopper)locale.GetLibrary("basic", LibraryType.Chopper, true)).Chop(text)));
 			IVocab vocab = (IVocab)locale.GetLibrary("names", LibraryType.Vocab, true);
 			foreach (string part in qkb.GenericUppercase(text).Split(new[] { ' ', ',', '.' }, StringSplitOptions.RemoveEmptyEntries))
 			{

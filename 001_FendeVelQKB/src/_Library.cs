@@ -106,6 +106,7 @@ namespace FendeVel.QKB
 			IList<string[]> records = new List<string[]>();
 			ReadFile(this.Path, records);
 			this.ReadBody(records);
+			this.Modified = false;
 			IList<VaultFile> files = vault.GetObjects(null, QbjectType.Library, this.Subtype, false);
 			uint index = 0;
 			while(index < files.Count && files[(int)index].ShortFile != this.Name)

@@ -29,14 +29,29 @@ namespace FendeVel.QKB.Chopper
 		}
 
 
+		/// <summary>
+		/// One item per class that the table can assign, in the order the type declares them.
+		/// </summary>
 		public virtual IClassification this[int index]
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				Array types = Enum.GetValues(typeof(IClassification.Type));
+				if (index < 0 || index >= types.Length)
+				{
+					throw new IndexOutOfRangeException("Invalid index: " + index);
+				}
+				IClassification.Type type = (IClassification.Type)types.GetValue(index);
+				return new _Classification(type.ToString(), type);
+			}
 		}
 
 		public virtual uint Count
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				return (uint)Enum.GetValues(typeof(IClassification.Type)).Length;
+			}
 		}
 
 

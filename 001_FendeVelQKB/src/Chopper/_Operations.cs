@@ -29,14 +29,29 @@ namespace FendeVel.QKB.Chopper
 		}
 
 
+		/// <summary>
+		/// One item per operation that the table can assign, in the order the type declares them.
+		/// </summary>
 		public virtual IOperation this[int index]
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				Array types = Enum.GetValues(typeof(IOperation.Type));
+				if (index < 0 || index >= types.Length)
+				{
+					throw new IndexOutOfRangeException("Invalid index: " + index);
+				}
+				IOperation.Type type = (IOperation.Type)types.GetValue(index);
+				return new _Operation(type.ToString(), type);
+			}
 		}
 
 		public virtual uint Count
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				return (uint)Enum.GetValues(typeof(IOperation.Type)).Length;
+			}
 		}
 
 

@@ -30,6 +30,12 @@ namespace FendeVel.QKB.Chopper
 	{
 		private IChopper _chopper;
 		/// <summary>
+		/// The rules as the chopper holds them; Rules reads a copy of them.
+		/// </summary>
+		private List<IRule> _held;
+		private bool _enabled;
+		private string _initFlags;
+		/// <summary>
 		/// This is set to null after every rebuild, so the next read does not see the rule order
 		/// from before the change.
 		/// </summary>
@@ -313,36 +319,78 @@ namespace FendeVel.QKB.Chopper
 		}
 
 
+		/// <seealso cref="IRules.Count"/>
 		public virtual uint Count
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				return (uint)this.Rules.Count;
+			}
 		}
 
+		/// <summary>
+		/// While the rules are disabled, Chop splits by the table alone.
+		/// </summary>
+		/// <seealso cref="IRules.Enabled"/>
 		public virtual bool Enabled
 		{
-			get { throw new System.NotImplementedException(); }
-			set { throw new System.NotImplementedException(); }
+			get
+			{
+				return this._enabled;
+			}
+			set
+			{
+				this._enabled = value;
+				((_Chopper)this._chopper).Modified = true;
+			}
 		}
 
+		/// <seealso cref="IRules.InitFlags"/>
 		public virtual string InitFlags
 		{
-			get { throw new System.NotImplementedException(); }
-			set { throw new System.NotImplementedException(); }
+			get
+			{
+				return this._initFlags;
+			}
+			set
+			{
+				this._initFlags = value;
+				((_Chopper)this._chopper).Modified = true;
+			}
 		}
 
+		/// <seealso cref="IRules.Clear()"/>
 		public virtual void Clear()
 		{
-			throw new System.NotImplementedException();
+			this._held.Clear();
+			this.InvalidateCache();
+			((_Chopper)this._chopper).Modified = true;
 		}
 
+		/// <summary>
+		/// Appends a rule to the rule set.
+		/// </summary>
+		/// <seealso cref="IRules.Add(IRule)"/>
 		public virtual void Add(IRule rule)
 		{
-			throw new System.NotImplementedException();
+			this._held.Add(rule);
+			this.InvalidateCache();
+			((_Chopper)this._chopper).Modified = true;
 		}
 
+		/// <summary>
+		/// A copy of the rules in order, kept until the next change.
+		/// </summary>
 		private IList<IRule> Rules
 		{
-			get { throw new System.NotImplementedException(); }
+			get
+			{
+				if (this._rulesCache == null)
+				{
+					this._rulesCache = new List<IRule>(this._held);
+				}
+				return this._rulesCache;
+			}
 		}
 
 
@@ -356,6 +404,9 @@ namespace FendeVel.QKB.Chopper
 		{
 			this._chopper = chopper;
 			this._rulesCache = null;
+			this._held = new List<IRule>();
+			this._enabled = true;
+			this._initFlags = "";
 		}
 
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace FendeVel.QKB.Chopper
 {
@@ -30,6 +32,9 @@ namespace FendeVel.QKB.Chopper
 		private bool _batchMode;
 		private IClassifications _classifications;
 		private IOperations _operations;
+		private IDictionary<int, Metadata> _entries;
+		private bool _enabled;
+		private bool _implicitSep;
 
 		// Public (DotNet) Properties
 		//--------------------------------------------------
@@ -51,26 +56,116 @@ namespace FendeVel.QKB.Chopper
 			}
 			set
 			{
-				throw new System.NotImplementedException();
+				this._batchMode = value;
 			}
 		}
 
+		/// <summary>
+		/// The entry of a codepoint; a codepoint that the table does not list gets its default.
+		/// Setting an entry marks the chopper modified.
+		/// </summary>
 		public virtual Metadata this[int index]
 		{
-			get { throw new System.NotImplementedException(); }
-			set { throw new System.NotImplementedException(); }
+			get
+			{
+				Metadata entry;
+				if (this._entries.TryGetValue(index, out entry))
+				{
+					return entry;
+				}
+				return Default(index, this._implicitSep);
+			}
+			set
+			{
+				this._entries[index] = value;
+				((_Chopper)this._chopper).Modified = true;
+			}
 		}
 
+		/// <summary>
+		/// While the table is disabled, Chop gives every character its default.
+		/// </summary>
 		public virtual bool Enabled
 		{
-			get { throw new System.NotImplementedException(); }
-			set { throw new System.NotImplementedException(); }
+			get
+			{
+				return this._enabled;
+			}
+			set
+			{
+				this._enabled = value;
+				((_Chopper)this._chopper).Modified = true;
+			}
 		}
 
+		/// <summary>
+		/// When on, a character that the table does not list separates.
+		/// </summary>
 		public virtual bool UsingImplicitSep
 		{
-			get { throw new System.NotImplementedException(); }
-			set { throw new System.NotImplementedException(); }
+			get
+			{
+				return this._implicitSep;
+			}
+			set
+			{
+				this._implicitSep = value;
+				((_Chopper)this._chopper).Modified = true;
+			}
+		}
+
+		/// <summary>
+		/// The entries that the table lists.
+		/// </summary>
+		internal ICollection<Metadata> Entries
+		{
+			get
+			{
+				return this._entries.Values;
+			}
+		}
+
+		/// <summary>
+		/// The metadata that Chop uses for a codepoint: its entry, or its default while the table
+		/// is disabled.
+		/// </summary>
+		internal Metadata Lookup(int codepoint)
+		{
+			return this._enabled ? this[codepoint] : Default(codepoint, false);
+		}
+
+		/// <summary>
+		/// The default of a codepoint that the table does not list: with implicit separators it
+		/// separates; otherwise letters and digits are used, white space separates and is dropped,
+		/// and any other character stands as its own token.
+		/// </summary>
+		private static Metadata Default(int codepoint, bool implicitSep)
+		{
+			string text = (codepoint < 0x10000) ? ((char)codepoint).ToString() : char.ConvertFromUtf32(codepoint);
+			UnicodeCategory category = CharUnicodeInfo.GetUnicodeCategory(text, 0);
+			IClassification.Type classif = IClassification.Type.FullSeparator;
+			IOperation.Type operation = IOperation.Type.Use;
+			if (implicitSep || char.IsWhiteSpace(text, 0))
+			{
+				operation = IOperation.Type.Suppress;
+			}
+			else if (category == UnicodeCategory.UppercaseLetter)
+			{
+				classif = IClassification.Type.UpperCaseLetter;
+			}
+			else if (category == UnicodeCategory.LowercaseLetter)
+			{
+				classif = IClassification.Type.LowerCaseLetter;
+			}
+			else if (char.IsLetter(text, 0))
+			{
+				classif = IClassification.Type.Letter;
+			}
+			else if (char.IsNumber(text, 0))
+			{
+				classif = IClassification.Type.Number;
+			}
+			return new Metadata((uint)codepoint, category.ToString(), operation, classif);
 		}
 
 		/// <summary>
@@ -131,8 +226,11 @@ namespace FendeVel.QKB.Chopper
 		internal _Table(IChopper chopper)
 		{
 			this._chopper = chopper;
-			// Batch mode starts off, and nothing in this class turns it on.
+			// Batch mode starts off until the BatchMode setter turns it on.
 			this._batchMode = false;
+			this._entries = new Dictionary<int, Metadata>();
+			this._enabled = true;
+			this._implicitSep = false;
 			this._classifications = null;
 			this._operations = null;
 		}
