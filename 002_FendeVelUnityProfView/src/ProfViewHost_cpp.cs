@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Windows.Interop;
 
 namespace FendeVel.Unity.ProfView
@@ -38,8 +39,50 @@ namespace FendeVel.Unity.ProfView
             mMainDialog = null;
         }
 
+        /// <summary>
+        /// Releases the viewer; its window is already destroyed by DestroyWindowCore.
+        /// </summary>
         private void OnDisposing()
         {
+            if (mMainDialog != null)
+            {
+                CProfViewView.Delete(mMainDialog);
+                mMainDialog = null;
+            }
+        }
+
+        /// <summary>
+        /// Makes the viewer under the parent window, hands it the delete-history and credentials
+        /// callbacks, and returns its window.
+        /// </summary>
+        protected override HandleRef BuildWindowCore(HandleRef hwndParent)
+        {
+            mMainDialog = CProfViewView.New();
+            IntPtr hwnd = mMainDialog->Create(hwndParent.Handle);
+
+            deleteHistoryDelegate = new DeleteHistoryCallbackDelegate(DeleteHistory);
+            mMainDialog->SetDeleteHistoryCallback(Marshal.GetFunctionPointerForDelegate(deleteHistoryDelegate));
+            authSvrCredsDelegate = new GetAuthSvrCredsDelegate(GetAuthSvrCredentials);
+            mMainDialog->SetAuthSvrCredsCallback(Marshal.GetFunctionPointerForDelegate(authSvrCredsDelegate));
+
+            raise_OnProfViewWindowCreated();
+            return new HandleRef(this, hwnd);
+        }
+
+        protected override void DestroyWindowCore(HandleRef hwnd)
+        {
+            mMainDialog->DestroyWindow();
+        }
+
+        /// <summary>
+        /// Asks the handlers of GetAuthSvrCreds to fill in the credentials, and hands the viewer
+        /// what they filled in.
+        /// </summary>
+        private void GetAuthSvrCredentials()
+        {
+            ProfViewAuthSvrInfo creds = new ProfViewAuthSvrInfo();
+            raise_GetAuthSvrCreds(creds);
+            mMainDialog->SetAuthSvrCreds(creds.UserID, creds.Password);
         }
 
         protected void raise_OnProfViewWindowCreated()
