@@ -54,14 +54,7 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal bool HeldByLocale()
 		{
-			foreach(string[] record in ((_Locale)this.Locale).GetRecords("definition", (DefinitionType)this.Subtype))
-			{
-				if(record[2] == this.Name)
-				{
-					return true;
-				}
-			}
-			return false;
+			return this.FindRecord() != null;
 		}
 		
 		/// <summary>
@@ -70,12 +63,9 @@ namespace FendeVel.QKB
 		/// </summary>
 		protected uint LookupDatatypeIndex()
 		{
-			foreach(string[] record in ((_Locale)this.Locale).GetRecords("definition", (DefinitionType)this.Subtype))
+			string[] record = this.FindRecord();
+			if(record != null && record.Length > 3)
 			{
-				if(record[2] != this.Name || record.Length < 4)
-				{
-					continue;
-				}
 				System.Collections.Generic.IList<IDatatype> datatypes = this.Locale.GetDatatypes(true);
 				for(int i = 0; i < datatypes.Count; i++)
 				{
@@ -86,6 +76,22 @@ namespace FendeVel.QKB
 				}
 			}
 			return uint.MaxValue;
+		}
+		
+		/// <summary>
+		/// The locale file's record of this definition: kind, name and datatype name; null when
+		/// the file has none.
+		/// </summary>
+		private string[] FindRecord()
+		{
+			foreach(string[] record in ((_Locale)this.Locale).GetRecords("definition", (DefinitionType)this.Subtype))
+			{
+				if(record[2] == this.Name)
+				{
+					return record;
+				}
+			}
+			return null;
 		}
 		
 		protected unsafe _Definition(ISession session, string name, ILocale locale, DefinitionType type) : base(session, name, locale, QbjectType.Definition, type)
