@@ -155,8 +155,14 @@ namespace FendeVel.QKB
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal bool HeldByLocale()
 		{
-			ILibraryInfo info = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype);
-			return (info != null) && (info.LocaleISO == this.Locale.ISOName);
+			foreach(VaultFile file in ((_QKB)this.Session.QKB).VaultProp.GetObjects(this.Locale.ISOName, QbjectType.Library, this.Subtype, false))
+			{
+				if(file.ShortFile == this.Name)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 		
 		/// <summary>
@@ -227,16 +233,19 @@ namespace FendeVel.QKB
 
 		/// <summary>
 		/// Reads a knowledge base file: header lines "key=value" up to the first blank line, then
-		/// body lines whose fields are separated by tabs, added to body when it is not null. A key
-		/// with an empty value is left out of the header.
+		/// body lines whose fields are separated by tabs, added to body when it is not null; with
+		/// a null body the reading stops at the header's end. A key with an empty value is left out
+		/// of the header.
 		/// </summary>
 		internal static IDictionary<string, string> ReadFile(string path, IList<string[]> body)
 		{
 			IDictionary<string, string> header = new Dictionary<string, string>();
 			bool inHeader = true;
-			foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
+			foreach (string line in File.ReadLines(path, Encoding.UTF8))
 			{
 				int equals = line.IndexOf('=');
+				if (inHeader && line.Length == 0 && body == null)
+					break;
 				if (inHeader && line.Length == 0)
 					inHeader = false;
 				else if (inHeader && equals > 0 && equals < line.Length - 1)

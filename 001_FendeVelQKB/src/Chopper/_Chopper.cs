@@ -131,10 +131,10 @@ namespace FendeVel.QKB.Chopper
 			_Table table = (_Table)this._table;
 			IList<string> tokens = new List<string>();
 			StringBuilder token = new StringBuilder();
-			for (int i = 0; i < input.Length; i += char.IsSurrogatePair(input, i) ? 2 : 1)
+			for (int i = 0, length; i < input.Length; i += length)
 			{
-				bool pair = char.IsSurrogatePair(input, i);
-				Metadata meta = table.Lookup(pair ? char.ConvertToUtf32(input, i) : input[i]);
+				length = char.IsSurrogatePair(input, i) ? 2 : 1;
+				Metadata meta = table.Lookup(length == 2 ? char.ConvertToUtf32(input, i) : input[i]);
 				bool separator = meta.Class == IClassification.Type.LeadSeparator || meta.Class == IClassification.Type.TrailSeparator || meta.Class == IClassification.Type.FullSeparator;
 				bool dropped = meta.Operation == IOperation.Type.Suppress || meta.Operation == IOperation.Type.Hide;
 				if (meta.Operation == IOperation.Type.Replace || (separator && dropped))
@@ -150,7 +150,7 @@ namespace FendeVel.QKB.Chopper
 				{
 					EndToken(tokens, token);
 				}
-				token.Append(input, i, pair ? 2 : 1);
+				token.Append(input, i, length);
 				if (meta.Class == IClassification.Type.TrailSeparator || meta.Class == IClassification.Type.FullSeparator)
 				{
 					EndToken(tokens, token);
