@@ -111,6 +111,29 @@ namespace FendeVel.QKB.Tests
 		}
 
 		[Fact]
+		public void MoveWithNoDestinationPutsTheRuleLastAndKeepsIt()
+		{
+			using (var kb = new SampleKnowledgeBase())
+			{
+				ILocale en = kb.Open(true).QKB.GetLocale("en", true);
+				IPhonetx phonetx = (IPhonetx)en.CreateLibrary("moves", "Moves", "", LibraryType.Phonetx);
+				IRule a = phonetx.Add("A", "", 0, false, false, false);
+				phonetx.Add("B", "", 0, false, false, false);
+				phonetx.Move(a, null);
+				phonetx.Save();
+				IRegexlib regexlib = (IRegexlib)en.CreateLibrary("shifts", "Shifts", "", LibraryType.Regex);
+				FendeVel.QKB.Regexlib.IRule first = regexlib.Add("A", "", "");
+				regexlib.Add("B", "", "");
+				regexlib.Move(first, null);
+				regexlib.Save();
+
+				ILocale reread = kb.Open().QKB.GetLocale("en", true);
+				Assert.Equal(new[] { "B", "A" }, ((IPhonetx)reread.GetLibrary("moves", LibraryType.Phonetx, false)).Select(r => r.Expression));
+				Assert.Equal(new[] { "B", "A" }, ((IRegexlib)reread.GetLibrary("shifts", LibraryType.Regex, false)).Select(r => r.Regex));
+			}
+		}
+
+		[Fact]
 		public void SavedRulesApplyTheSameInANewSession()
 		{
 			using (var kb = new SampleKnowledgeBase())

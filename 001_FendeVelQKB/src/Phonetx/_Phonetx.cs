@@ -234,10 +234,10 @@ namespace FendeVel.QKB.Phonetx
 				throw new QKBException("Could not locate source rule.");
 			}
 
-			index = this._rules.Count;
+			index = this._rules.Count - 1;
 			
-			// A null destination leaves the target index at the current count instead of looking
-			// up a rule.
+			// A null destination moves the rule to the end: the last index once the rule is
+			// removed.
 			if(dest != null)
 			{
 				index = this._rules.IndexOf(dest);

@@ -212,9 +212,9 @@ namespace FendeVel.QKB.Regexlib
 				throw new QKBException("Could not locate source rule.");
 			}
 
-			index = this._rules.Count;
+			index = this._rules.Count - 1;
 			
-			// A null destination keeps the target index at the current count.
+			// A null destination moves the rule to the end: the last index once it is removed.
 			if(dest != null)
 			{
 				index = this._rules.IndexOf(dest);
