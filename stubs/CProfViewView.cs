@@ -1,6 +1,9 @@
 // Stand-in for the native profile viewer window that ProfViewHost hosts. It makes a plain, empty
-// child window under the host's parent, and keeps the callbacks and credentials it is given; the
-// viewer's own drawing and commands are not rebuilt. Windows only, like the WPF host.
+// child window under the host's parent, and keeps the callbacks and credentials it is given. Its
+// window answers WM_COMMAND with the delete-history command by calling the delete-history callback,
+// and with the refresh-collection command, which reaches the repository, by calling the credentials
+// callback first; the viewer's drawing, its other commands and the repository are not rebuilt.
+// Windows only, like the WPF host.
 using System;
 using System.Runtime.InteropServices;
 
@@ -11,6 +14,10 @@ public unsafe struct CProfViewView
     private IntPtr _authSvrCreds;
     private IntPtr _user;
     private IntPtr _password;
+    private IntPtr _procedure;
+    private IntPtr _baseProcedure;
+
+    private delegate IntPtr WindowProcedure(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam);
 
     public static CProfViewView* New()
     {
@@ -33,6 +40,14 @@ public unsafe struct CProfViewView
     {
         const int WS_CHILD = 0x40000000, WS_VISIBLE = 0x10000000;
         _hwnd = CreateWindowEx(0, "STATIC", "", WS_CHILD | WS_VISIBLE, 0, 0, 0, 0, hwndParent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+        fixed (CProfViewView* self = &this)
+        {
+            CProfViewView* view = self;
+            WindowProcedure procedure = (hwnd, message, wParam, lParam) => view->Answer(hwnd, message, wParam, lParam);
+            // The handle keeps the procedure's delegate alive until DestroyWindow frees it.
+            _procedure = GCHandle.ToIntPtr(GCHandle.Alloc(procedure));
+            _baseProcedure = SetWindowProcedure(_hwnd, Marshal.GetFunctionPointerForDelegate(procedure));
+        }
         return _hwnd;
     }
 
@@ -40,6 +55,37 @@ public unsafe struct CProfViewView
     {
         DestroyWindow(_hwnd);
         _hwnd = IntPtr.Zero;
+        GCHandle.FromIntPtr(_procedure).Free();
+        _procedure = IntPtr.Zero;
+    }
+
+    /// <summary>
+    /// The viewer's window procedure: the delete-history command (0x8048) calls the delete-history
+    /// callback, the refresh-collection command (0x8088) calls the credentials callback before it
+    /// would reach the repository; every message then goes on to the plain window.
+    /// </summary>
+    private IntPtr Answer(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam)
+    {
+        const int WM_COMMAND = 0x0111;
+        int command = (int)(wParam.ToInt64() & 0xFFFF);
+        if (message == WM_COMMAND && command == 0x8048 && _deleteHistory != IntPtr.Zero)
+        {
+            ((delegate* unmanaged[Stdcall]<void>)_deleteHistory)();
+        }
+        else if (message == WM_COMMAND && command == 0x8088 && _authSvrCreds != IntPtr.Zero)
+        {
+            ((delegate* unmanaged[Stdcall]<void>)_authSvrCreds)();
+        }
+        return CallWindowProc(_baseProcedure, hwnd, message, wParam, lParam);
+    }
+
+    /// <summary>
+    /// Puts the procedure in place of the window's own and returns the one it replaces.
+    /// </summary>
+    private static IntPtr SetWindowProcedure(IntPtr hwnd, IntPtr procedure)
+    {
+        const int GWLP_WNDPROC = -4;
+        return IntPtr.Size == 8 ? SetWindowLongPtr(hwnd, GWLP_WNDPROC, procedure) : SetWindowLong(hwnd, GWLP_WNDPROC, procedure);
     }
 
     /// <summary>
@@ -68,6 +114,15 @@ public unsafe struct CProfViewView
 
     [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
     private static extern IntPtr CreateWindowEx(int exStyle, string className, string windowName, int style, int x, int y, int width, int height, IntPtr parent, IntPtr menu, IntPtr instance, IntPtr param);
+
+    [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")]
+    private static extern IntPtr SetWindowLongPtr(IntPtr hwnd, int index, IntPtr value);
+
+    [DllImport("user32.dll", EntryPoint = "SetWindowLongW")]
+    private static extern IntPtr SetWindowLong(IntPtr hwnd, int index, IntPtr value);
+
+    [DllImport("user32.dll", EntryPoint = "CallWindowProcW")]
+    private static extern IntPtr CallWindowProc(IntPtr procedure, IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam);
 
     [DllImport("user32.dll", EntryPoint = "DestroyWindow")]
     private static extern bool DestroyWindow(IntPtr hwnd);

@@ -40,12 +40,14 @@ namespace FendeVel.Unity.ProfView
         }
 
         /// <summary>
-        /// Releases the viewer; its window is already destroyed by DestroyWindowCore.
+        /// Destroys the viewer's window and releases the viewer, once: Dispose runs this before
+        /// base.Dispose reaches DestroyWindowCore, which then finds nothing left to do.
         /// </summary>
         private void OnDisposing()
         {
             if (mMainDialog != null)
             {
+                mMainDialog->DestroyWindow();
                 CProfViewView.Delete(mMainDialog);
                 mMainDialog = null;
             }
@@ -69,9 +71,12 @@ namespace FendeVel.Unity.ProfView
             return new HandleRef(this, hwnd);
         }
 
+        /// <summary>
+        /// On the finalizer path only this runs, so it destroys the window itself.
+        /// </summary>
         protected override void DestroyWindowCore(HandleRef hwnd)
         {
-            mMainDialog->DestroyWindow();
+            OnDisposing();
         }
 
         /// <summary>
