@@ -116,6 +116,12 @@ namespace FendeVel.QKB.Tests
 				IVocab names = (IVocab)chopper.Locale.GetLibrary("names", LibraryType.Vocab, false);
 				chopper.Rules.Insert(0, chopper.Rules.Create(names, names.Categories["GIVEN"], true, "", "i", IRule.ChopMode.After, "given first"));
 				chopper.Rules.InitFlags = "x";
+				chopper.Table['\\'] = chopper.Table['/'];
+				IVocab titles = (IVocab)kb.Open(true).QKB.GetLocale("en-US", true).CreateLibrary("titles", "Titles", "", LibraryType.Vocab);
+				titles.Categories.Add(names.Categories["TITLE"]);
+				titles.Words.Add("MME").Add(names.Categories["TITLE"], IVocab.Likelihood.High);
+				titles.Save();
+				chopper.Rules.Add(chopper.Rules.Create(titles, titles.Categories["TITLE"], false, "", "", IRule.ChopMode.After, "titre"));
 				chopper.Save();
 
 				IChopper reread = Basic(kb.Open());
@@ -127,6 +133,8 @@ namespace FendeVel.QKB.Tests
 				var rule = (IVocabRule)reread.Rules[0];
 				Assert.Equal(new object[] { "names", "GIVEN", true, "given first", "x" }, new object[] { rule.Vocab.Name, rule.Category.Abbreviation, rule.UsingShortest, rule.Notes, reread.Rules.InitFlags });
 				Assert.Equal("slash", reread.Table['/'].Description);
+				Assert.Equal("slash", reread.Table['\\'].Description);
+				Assert.Equal("MME|Durand", Chop(reread, "MMEDurand"));
 			}
 		}
 	}

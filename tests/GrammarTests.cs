@@ -94,6 +94,12 @@ namespace FendeVel.QKB.Tests
 				ISymbol title = grammar["TITLE"];
 				title.Rules.Add(Priority.VeryHigh, grammar["FAMILY"]).Add(grammar["GIVEN"]);
 				grammar.Save();
+				IRule emptied = title.Rules.Add(Priority.Low, grammar["NAME"]);
+				Assert.True(grammar.Modified);
+				grammar.Save();
+				emptied.Remove(0);
+				Assert.True(grammar.Modified);
+				grammar.Save();
 
 				IGrammar reread = Names(kb.Open());
 				Assert.Equal(new[] { "NAME", "GIVEN", "FAMILY", "TITLE" }, reread.Select(s => s.Category.Abbreviation));

@@ -79,6 +79,11 @@ namespace FendeVel.QKB.Tests
 				scheme.Sensitivity = 50;
 				Assert.Equal("MA", scheme.get_Item("Masachusets"));
 				Assert.Equal("MA", scheme.get_Item("Massachusetts Bay"));
+				scheme[IScheme.Option.AllowDups] = true;
+				scheme.Add("Masachusets", "MS");
+				Assert.Equal("MS", scheme.get_Item("Masachusets"));
+				scheme.Remove("Masachusets");
+				Assert.Equal(new[] { "MA" }, scheme.Select(e => e.Standard));
 				scheme.Sensitivity = 95;
 				Assert.Equal("MA", scheme.get_Item("Masachusets"));
 				Assert.Null(scheme.get_Item("Massachusetts Bay"));

@@ -284,9 +284,9 @@ namespace FendeVel.QKB.Chopper
 		{
 			IList<string[]> records = new List<string[]>();
 			records.Add(new string[] { "table", this._table.Enabled.ToString(), this._table.UsingImplicitSep.ToString() });
-			foreach (Metadata entry in ((_Table)this._table).Entries)
+			foreach (KeyValuePair<int, Metadata> entry in ((_Table)this._table).Entries)
 			{
-				records.Add(new string[] { "char", entry.Codepoint.ToString(), entry.Operation.ToString(), entry.Class.ToString(), entry.Description });
+				records.Add(new string[] { "char", entry.Key.ToString(), entry.Value.Operation.ToString(), entry.Value.Class.ToString(), entry.Value.Description });
 			}
 			records.Add(new string[] { "rules", this._rules.Enabled.ToString(), this._rules.InitFlags });
 			foreach (IRule rule in this._rules)
@@ -306,7 +306,7 @@ namespace FendeVel.QKB.Chopper
 		
 		/// <summary>
 		/// Reads the table and the rules afresh; a vocabulary rule finds its vocabulary by name
-		/// through the locale, and its category in that vocabulary.
+		/// in the locale that the catalogue gives for it, and its category in that vocabulary.
 		/// </summary>
 		protected override void ReadBody(IList<string[]> records)
 		{
@@ -334,7 +334,8 @@ namespace FendeVel.QKB.Chopper
 				}
 				else if (fields[0] == "vocab")
 				{
-					IVocab vocab = (IVocab)this.Locale.GetLibrary(fields[1], LibraryType.Vocab, true);
+					string iso = this.Locale.QKB.GetAvailableLibraryInfoFor(fields[1], LibraryType.Vocab).LocaleISO;
+					IVocab vocab = (IVocab)this.Locale.QKB.GetLocale(iso, true).GetLibrary(fields[1], LibraryType.Vocab, true);
 					this._rules.Add(this._rules.Create(vocab, vocab.Categories[fields[2]], bool.Parse(fields[3]), fields[4], fields[5], (IRule.ChopMode)Enum.Parse(typeof(IRule.ChopMode), fields[6]), fields[7]));
 				}
 			}

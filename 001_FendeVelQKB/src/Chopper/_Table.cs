@@ -115,13 +115,13 @@ namespace FendeVel.QKB.Chopper
 		}
 
 		/// <summary>
-		/// The entries that the table lists.
+		/// The entries that the table lists, each with the codepoint it is set at.
 		/// </summary>
-		internal ICollection<Metadata> Entries
+		internal IDictionary<int, Metadata> Entries
 		{
 			get
 			{
-				return this._entries.Values;
+				return this._entries;
 			}
 		}
 

@@ -214,6 +214,9 @@ namespace FendeVel.QKB.Grammar
 			{
 				foreach (IRule rule in symbol.Rules)
 				{
+					// A rule that Remove left empty has nothing to read back, so it is left out.
+					if (rule.Count == 0)
+						continue;
 					List<string> abbrs = new List<string>();
 					foreach (ISymbol part in rule)
 						abbrs.Add(part.Category.Abbreviation);

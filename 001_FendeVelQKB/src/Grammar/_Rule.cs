@@ -58,7 +58,11 @@ namespace FendeVel.QKB.Grammar
 		public virtual Priority Priority
 		{
 			get { return this._priority; }
-			set { this._priority = value; }
+			set
+			{
+				this._priority = value;
+				((_Grammar)this._parent.Grammar).Modified = true;
+			}
 		}
 		
 		/// <seealso cref="ISymbols.this[int]"/>
@@ -76,6 +80,7 @@ namespace FendeVel.QKB.Grammar
 		public virtual void Add(ISymbol sym)
 		{
 			this._syms.Add(sym);
+			((_Grammar)this._parent.Grammar).Modified = true;
 		}
 
 		/// <seealso cref="IRule.Insert(UInt32, ISymbol)"/>
@@ -85,6 +90,7 @@ namespace FendeVel.QKB.Grammar
 			// then throws ArgumentOutOfRangeException. Count itself is a valid position and
 			// appends.
 			this._syms.Insert(((int)(index)), sym);
+			((_Grammar)this._parent.Grammar).Modified = true;
 		}
 
 		/// <seealso cref="IRule.Remove(UInt32)"/>
@@ -94,6 +100,7 @@ namespace FendeVel.QKB.Grammar
 			// throws at this read, and nothing is removed.
 			ISymbol result = this._syms[((int)(index))];
 			this._syms.RemoveAt(((int)(index)));
+			((_Grammar)this._parent.Grammar).Modified = true;
 			return result;
 		}
 

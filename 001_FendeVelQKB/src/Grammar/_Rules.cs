@@ -72,6 +72,7 @@ namespace FendeVel.QKB.Grammar
 			// rules, the first Add makes the parent non-terminal.
 			IRule rule = new _Rule(Parent, priority, firstSym);
 			_rules.Add(rule);
+			((_Grammar)this._parent.Grammar).Modified = true;
 			return rule;
 		}
 
@@ -80,13 +81,17 @@ namespace FendeVel.QKB.Grammar
 		{
 			// List.Remove matches by equality, and a rule not in the collection is ignored.
 			// Removing the last rule makes the parent terminal again.
-			_rules.Remove(rule);
+			if (_rules.Remove(rule))
+			{
+				((_Grammar)this._parent.Grammar).Modified = true;
+			}
 		}
 
 		/// <seealso cref="IRules.Clear()"/>
 		public virtual void Clear()
 		{
 			_rules.Clear();
+			((_Grammar)this._parent.Grammar).Modified = true;
 		}
 		
 

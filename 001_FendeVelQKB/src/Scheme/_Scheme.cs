@@ -247,20 +247,17 @@ namespace FendeVel.QKB.Scheme {
       OnChanged();
     }
     /// <summary>
-    /// The position of the first entry whose data matches, or -1. Data match when equal, when
-    /// equal but for case with CaseIns on, or when their match codes at Sensitivity are equal with
-    /// MatchDefn on and a match definition set.
+    /// The position of the first entry whose data is equal, or equal but for case with CaseIns on;
+    /// where none is, of the first whose match code at Sensitivity is equal, with MatchDefn on and
+    /// a match definition set; else -1.
     /// </summary>
     internal int IndexOf(string data) {
-      bool matchCodes = _options.Contains(IScheme.Option.MatchDefn) && _matchDefn != null;
-      string code = matchCodes? _matchDefn.Matchcode(data, _sensitivity): null;
       StringComparison comparison = _options.Contains(IScheme.Option.CaseIns)? StringComparison.OrdinalIgnoreCase: StringComparison.Ordinal;
-      for (int i = 0; i < _entries.Count; i++) {
-        string other = _entries[i].Key;
-        if (string.Equals(other, data, comparison) || (matchCodes && _matchDefn.Matchcode(other, _sensitivity) == code))
-          return i;
-      }
-      return -1;
+      int index = _entries.FindIndex(entry => string.Equals(entry.Key, data, comparison));
+      if (index != -1 || !_options.Contains(IScheme.Option.MatchDefn) || _matchDefn == null)
+        return index;
+      string code = _matchDefn.Matchcode(data, _sensitivity);
+      return _entries.FindIndex(entry => _matchDefn.Matchcode(entry.Key, _sensitivity) == code);
     }
     /// <summary>
     /// Drops the references to entries that have been collected; unless forced, only on every
