@@ -111,20 +111,22 @@ namespace FendeVel.QKB.Tests
 		}
 
 		[Fact]
-		public void MoveWithNoDestinationPutsTheRuleLastAndKeepsIt()
+		public void MovePutsTheRuleBeforeItsDestinationOrLastAndKeepsIt()
 		{
 			using (var kb = new SampleKnowledgeBase())
 			{
 				ILocale en = kb.Open(true).QKB.GetLocale("en", true);
 				IPhonetx phonetx = (IPhonetx)en.CreateLibrary("moves", "Moves", "", LibraryType.Phonetx);
 				IRule a = phonetx.Add("A", "", 0, false, false, false);
-				phonetx.Add("B", "", 0, false, false, false);
+				IRule b = phonetx.Add("B", "", 0, false, false, false);
 				phonetx.Move(a, null);
+				phonetx.Move(b, a);
 				phonetx.Save();
 				IRegexlib regexlib = (IRegexlib)en.CreateLibrary("shifts", "Shifts", "", LibraryType.Regex);
 				FendeVel.QKB.Regexlib.IRule first = regexlib.Add("A", "", "");
-				regexlib.Add("B", "", "");
+				FendeVel.QKB.Regexlib.IRule second = regexlib.Add("B", "", "");
 				regexlib.Move(first, null);
+				regexlib.Move(second, first);
 				regexlib.Save();
 
 				ILocale reread = kb.Open().QKB.GetLocale("en", true);

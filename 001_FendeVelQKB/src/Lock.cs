@@ -21,6 +21,9 @@ namespace FendeVel.QKB
 		/// </summary>
         public void Destroy()
         {
+            // A lock already destroyed, explicitly or before the finalizer runs, has nothing left.
+            if (mLockPtr == null)
+                return;
             // Acquires the lock first unless this thread already holds it, so it is never
             // destroyed while another thread holds it.
             if (ThreadUtil.ThreadId() != mThreadId)

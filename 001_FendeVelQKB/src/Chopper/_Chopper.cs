@@ -31,7 +31,7 @@ namespace FendeVel.QKB.Chopper
 				if (!this.New && this.IsLoaded())
 				{
 					ILibraryInfo info = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (FendeVel.QKB.LibraryType)this.Subtype);
-					result = info.Name;
+					result = info?.Name;
 				}
 				else
 				{
@@ -91,7 +91,7 @@ namespace FendeVel.QKB.Chopper
 				if (!this.New && this.IsLoaded())
 				{
 					ILibraryInfo info = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (FendeVel.QKB.LibraryType)this.Subtype);
-					result = info.Owner;
+					result = info?.Owner;
 				}
 				else
 				{

@@ -67,6 +67,11 @@ namespace FendeVel.QKB.Chopper
 			}
 			set
 			{
+				// As in Remove, only 0 through Count-1 names a rule to replace.
+				if (((uint)index) >= this.Count)
+				{
+					throw new IndexOutOfRangeException("Invalid index: " + index);
+				}
 				IList<IRule> rules;
 
 				{

@@ -15,10 +15,10 @@ namespace FendeVel.QKB.Grammar
 			{
 				string res;
 				// Saved libraries read their name from the catalogue, while new or unloaded ones
-				// use the local field; a missing catalogue entry throws here.
+				// use the local field; a missing catalogue entry gives the empty string.
 				if (!New && IsLoaded())
 				{
-					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name;
+					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name;
 				}
 				else
 				{
@@ -56,7 +56,7 @@ namespace FendeVel.QKB.Grammar
 				string res;
 				if (!New && IsLoaded())
 				{
-					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner;
+					res = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner;
 				}
 				else
 				{

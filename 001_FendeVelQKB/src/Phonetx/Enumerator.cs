@@ -49,7 +49,7 @@ namespace FendeVel.QKB.Phonetx
 			if (!valid)
 				throw new QKBException("Phonetx enumerator is invalid.");
 			if (_index >= (int)_count)
-				throw new IndexOutOfRangeException();
+				return false;
 
 			_index++;
 			return _index < (int)_count;

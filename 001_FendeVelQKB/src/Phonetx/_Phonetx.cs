@@ -50,7 +50,7 @@ namespace FendeVel.QKB.Phonetx
 				// new or unloaded one uses the cached _frName.
 				if(!this.New && this.IsLoaded())
 				{
-					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Name;
+					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype)?.Name;
 
 					// A null name from the library info falls through to the empty string. It does
 					// not fall back to _frName.
@@ -102,7 +102,7 @@ namespace FendeVel.QKB.Phonetx
 				// empty string.
 				if(!this.New && this.IsLoaded())
 				{
-					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Owner;
+					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype)?.Owner;
 				}
 				else
 				{
@@ -225,8 +225,7 @@ namespace FendeVel.QKB.Phonetx
 
 		public virtual void Move(IRule rule, IRule dest)
 		{
-			// The source must already be in this library. Its position is only used for this
-			// check.
+			// The source must already be in this library.
 			int index = this._rules.IndexOf(rule);
 
 			if(index == -1)
@@ -245,6 +244,13 @@ namespace FendeVel.QKB.Phonetx
 				if(index == -1)
 				{
 					throw new QKBException("Could not locate destination rule.");
+				}
+
+				// Removing a rule that stands before its destination moves the destination
+				// one place up; the rule goes in just before it.
+				if(this._rules.IndexOf(rule) < index)
+				{
+					index--;
 				}
 			}
 

@@ -56,10 +56,10 @@ namespace FendeVel.QKB.Regexlib
 			// controls this check.
 			if (!Valid)
 				throw new QKBException("Regexlib enumerator is invalid.");
-			// Calling again after the end throws instead of returning false. With a count of 2,
-			// the index goes -1, 0, 1, 2, and the next call throws.
+			// Calling again after the end keeps returning false. With a count of 2, the index
+			// goes -1, 0, 1, 2 and stays there.
 			if (_index >= (int)_count)
-				throw new IndexOutOfRangeException();
+				return false;
 			_index++;
 			return _index < (int)_count;
 		}

@@ -41,7 +41,7 @@ namespace FendeVel.QKB.Regexlib
 				// unloaded one uses the cached _frName. A null name gives the empty string.
 				if(!this.New && this.IsLoaded())
 				{
-					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Name;
+					string name = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype)?.Name;
 
 					if(name != null)
 					{
@@ -92,7 +92,7 @@ namespace FendeVel.QKB.Regexlib
 				// string.
 				if(!this.New && this.IsLoaded())
 				{
-					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype).Owner;
+					tmp = this.Locale.QKB.GetAvailableLibraryInfoFor(this.Name, (LibraryType)this.Subtype)?.Owner;
 				}
 				else
 				{
@@ -222,6 +222,13 @@ namespace FendeVel.QKB.Regexlib
 				if(index == -1)
 				{
 					throw new QKBException("Could not locate destination rule.");
+				}
+
+				// Removing a rule that stands before its destination moves the destination
+				// one place up; the rule goes in just before it.
+				if(this._rules.IndexOf(rule) < index)
+				{
+					index--;
 				}
 			}
 

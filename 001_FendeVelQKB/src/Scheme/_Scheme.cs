@@ -64,7 +64,7 @@ namespace FendeVel.QKB.Scheme {
       get {
         // A new or unloaded scheme reports its locally held name; otherwise the name comes from
         // the locale's library info, and null becomes an empty string.
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name as string) ?? "";
       }
     }
     public override string Description {
@@ -75,7 +75,7 @@ namespace FendeVel.QKB.Scheme {
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner as string) ?? "";
       }
     }
     

@@ -61,7 +61,7 @@ namespace FendeVel.QKB.Vocab {
     
     public override string FriendlyName {
       get {
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name as string) ?? "";
       }
     }
     public override string Description {
@@ -74,7 +74,7 @@ namespace FendeVel.QKB.Vocab {
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype).Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner as string) ?? "";
       }
     }
     

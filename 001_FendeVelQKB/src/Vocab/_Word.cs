@@ -71,6 +71,7 @@ namespace FendeVel.QKB.Vocab
         {
             if (_removed)
                 throw new QKBException("Word has been removed.");
+            EnsureCategories();
 
             // See if already there.
             foreach (IWordCategory curWC in _cats)
@@ -99,6 +100,7 @@ namespace FendeVel.QKB.Vocab
             if (_removed)
                 throw new QKBException("Word has been removed.");
 
+            EnsureCategories();
             // Get the word category
             Int32 catIndex;
             IWordCategory tmpIWC = null;
@@ -128,6 +130,7 @@ namespace FendeVel.QKB.Vocab
             if (_removed)
               throw new QKBException("Word has been removed.");
 
+            EnsureCategories();
             string catAbbrev = cat.Abbreviation;
 
             foreach (IWordCategory tmpWordCat in _cats)
@@ -146,6 +149,7 @@ namespace FendeVel.QKB.Vocab
         {
             // Empties the list in place, so any other word sharing this list object sees it
             // emptied too.
+            EnsureCategories();
             _cats.Clear();
 
             _listener.OnWordModified(this);
