@@ -33,8 +33,8 @@ namespace FendeVel.QKB.Grammar
 			get
 			{
 				string res = null;
-				// Unlike the name and owner getters, a missing catalogue entry yields an empty
-				// string instead of throwing.
+				// As in the name and owner getters, a missing catalogue entry yields an empty
+				// string.
 				if (!New && IsLoaded())
 				{
 					ILibraryInfo info = Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype);
