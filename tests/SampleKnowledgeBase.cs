@@ -16,9 +16,9 @@ namespace FendeVel.QKB.Tests
 		public SampleKnowledgeBase()
 		{
 			string source = AppDomain.CurrentDomain.BaseDirectory;
-			while (!Directory.Exists(Path.Combine(source, "001_FendeVelQKB", "qkb")))
+			while (!Directory.Exists(Path.Combine(source, "FendeVel.QKB", "qkb")))
 				source = Path.GetDirectoryName(source.TrimEnd(Path.DirectorySeparatorChar));
-			source = Path.Combine(source, "001_FendeVelQKB", "qkb");
+			source = Path.Combine(source, "FendeVel.QKB", "qkb");
 			Folder = Path.Combine(Path.GetTempPath(), "qkb-" + Guid.NewGuid().ToString("N"));
 			foreach (string dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
 				Directory.CreateDirectory(dir.Replace(source, Folder));
