@@ -24,7 +24,7 @@ namespace FendeVel.QKB
 		unsafe private Config()
 		{
 			_lock = null;
-			// Allocates 12 bytes for the native lock; lc() constructs it in place.
+			// Allocates 12 bytes for the native lock; ConstructLock constructs it in place.
 			Lock* memory = (Lock*)Module1.@new(12u);
 			bool constructed = false;
 			Lock* created;
@@ -32,7 +32,7 @@ namespace FendeVel.QKB
 			{
 				if (memory != null)
 				{
-					created = Module1.lc(memory);
+					created = Module1.ConstructLock(memory);
 					constructed = true;
 				}
 				else
@@ -63,7 +63,7 @@ namespace FendeVel.QKB
 				toDelete = current;
 
 				// Destroys the lock before freeing its 12 bytes.
-				Module1.ld(toDelete);
+				Module1.DestroyLock(toDelete);
 				Module1.delete((void*)toDelete, 12u);
 			}
 			GC.KeepAlive(this);
@@ -71,13 +71,13 @@ namespace FendeVel.QKB
 
 		unsafe private void Lock()
 		{
-			Module1.le(_lock);
+			Module1.EnterLock(_lock);
 			GC.KeepAlive(this);
 		}
 
 		unsafe private void Unlock()
 		{
-			Module1.lf(_lock);
+			Module1.ExitLock(_lock);
 			GC.KeepAlive(this);
 		}
 
@@ -119,9 +119,9 @@ namespace FendeVel.QKB
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				ReleaseLock();
 				return;

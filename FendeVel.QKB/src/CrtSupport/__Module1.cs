@@ -111,8 +111,8 @@ internal static unsafe class Module1
   /// <summary>
   /// Frees memory that the module allocated, such as a marshalled string.
   /// </summary>
-  internal static void oo(void* memory) { Marshal.FreeHGlobal((System.IntPtr)memory); }
-  internal static Lock* lc(Lock* memory)
+  internal static void Free(void* memory) { Marshal.FreeHGlobal((System.IntPtr)memory); }
+  internal static Lock* ConstructLock(Lock* memory)
   {
     *(System.IntPtr*)memory = GCHandle.ToIntPtr(GCHandle.Alloc(new Lock()));
     return memory;
@@ -120,13 +120,13 @@ internal static unsafe class Module1
   /// <summary>
   /// Destroys the lock and frees its handle; the memory itself is freed by delete.
   /// </summary>
-  internal static void ld(Lock* memory)
+  internal static void DestroyLock(Lock* memory)
   {
     GCHandle handle = GCHandle.FromIntPtr(*(System.IntPtr*)memory);
     ((Lock)handle.Target).Destroy();
     handle.Free();
   }
-  internal static void le(Lock* memory) { Target(memory).Lock_(); }
-  internal static void lf(Lock* memory) { Target(memory).Unlock_(); }
+  internal static void EnterLock(Lock* memory) { Target(memory).Lock_(); }
+  internal static void ExitLock(Lock* memory) { Target(memory).Unlock_(); }
   private static Lock Target(Lock* memory) { return (Lock)GCHandle.FromIntPtr(*(System.IntPtr*)memory).Target; }
 }

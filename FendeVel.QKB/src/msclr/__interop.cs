@@ -18,12 +18,12 @@ namespace interop
   internal unsafe class ansi_context_node : context_node_base, IDisposable
   {
     /// <summary>
-    /// Native buffer released through Module1.oo on both dispose paths.
+    /// Native buffer released through Module1.Free on both dispose paths.
     /// </summary>
     private sbyte* _ptr;
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute]
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) { if (disposing) {Module1.oo((void*)(_ptr)); GC.KeepAlive(this); return;} ReleasePointer(); }
-    private void ReleasePointer() {Module1.oo((void*)(_ptr)); GC.KeepAlive(this);}
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) { if (disposing) {Module1.Free((void*)(_ptr)); GC.KeepAlive(this); return;} ReleasePointer(); }
+    private void ReleasePointer() {Module1.Free((void*)(_ptr)); GC.KeepAlive(this);}
     
     public void Dispose() {Dispose(true); GC.SuppressFinalize(this); GC.KeepAlive(this);}
   }
