@@ -33,9 +33,9 @@ namespace FendeVel.QKB
 			return new _Connection(this, address);
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				ReleaseConnections();
 			}

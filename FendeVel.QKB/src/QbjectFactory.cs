@@ -367,9 +367,9 @@ namespace FendeVel.QKB
 		/// <summary>
 		/// Only clears the cache reference. Cached objects are not unloaded here.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				this.ReleaseRepository();
 			}

@@ -235,7 +235,7 @@ namespace FendeVel.QKB
 		/// <summary>
 		/// Stops watching and releases the cache and the lock that guards it.
 		/// </summary>
-		private void pl()
+		private void Cleanup()
 		{
 			_fsw.EnableRaisingEvents = false;
 			_fsw.Dispose();
@@ -453,11 +453,11 @@ namespace FendeVel.QKB
 			return matched;
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
-				pl();
+				Cleanup();
 			}
 		}
 

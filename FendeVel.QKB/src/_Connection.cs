@@ -50,9 +50,9 @@ namespace FendeVel.QKB
 			_vault.ChangedEventsEnabled = true;
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				// The sessions are only dropped; the vault, which the connection owns, stops
 				// watching its folder.

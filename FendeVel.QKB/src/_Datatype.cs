@@ -49,7 +49,7 @@ namespace FendeVel.QKB
 			_lock = null;
 		}
 
-		private unsafe void pp()
+		private unsafe void Cleanup()
 		{
 			_lock = null;
 		}
@@ -80,17 +80,17 @@ namespace FendeVel.QKB
 		}
 
 		/// <summary>
-		/// pp() runs on both paths, and finally makes sure the base dispose still happens if it
+		/// Cleanup() runs on both paths, and finally makes sure the base dispose still happens if it
 		/// throws.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
-					pp();
+					Cleanup();
 				}
 				finally
 				{
@@ -100,7 +100,7 @@ namespace FendeVel.QKB
 			}
 			try
 			{
-				pp();
+				Cleanup();
 			}
 			finally
 			{

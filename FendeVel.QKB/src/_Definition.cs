@@ -105,7 +105,7 @@ namespace FendeVel.QKB
 			get { return this._lock; }
 		}
 		
-		private unsafe void ps()
+		private unsafe void Cleanup()
 		{
 			this._index = uint.MaxValue;
 			this._lock = null;
@@ -113,17 +113,17 @@ namespace FendeVel.QKB
 		
 		
 		/// <summary>
-		/// ps runs in both paths, and the base Dispose still runs if ps throws. The return inside
+		/// Cleanup runs in both paths, and the base Dispose still runs if Cleanup throws. The return inside
 		/// try does not skip the finally.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{
-					this.ps();
+					this.Cleanup();
 					return;
 				}
 				finally
@@ -134,7 +134,7 @@ namespace FendeVel.QKB
 			
 			try
 			{
-				this.ps();
+				this.Cleanup();
 			}
 			finally
 			{

@@ -42,9 +42,9 @@ namespace FendeVel.QKB
 		/// The return inside try still runs the finally, so base.Dispose(true) is always reached.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{

@@ -292,7 +292,7 @@ namespace FendeVel.QKB
 		/// <summary>
 		/// Drops every lock reference; the library holds nothing else of its own.
 		/// </summary>
-		private unsafe void qf()
+		private unsafe void Cleanup()
 		{
 			this._lockRefs = 0;
 			this._lock = null;
@@ -300,16 +300,16 @@ namespace FendeVel.QKB
 		
 		
 		/// <summary>
-		/// qf runs in both paths, and the base Dispose still runs if qf throws.
+		/// Cleanup runs in both paths, and the base Dispose still runs if Cleanup throws.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{
-					this.qf();
+					this.Cleanup();
 					return;
 				}
 				finally
@@ -320,7 +320,7 @@ namespace FendeVel.QKB
 
 			try
 			{
-				this.qf();
+				this.Cleanup();
 			}
 			finally
 			{

@@ -41,9 +41,9 @@ namespace FendeVel.QKB
 		/// <summary>
 		/// Releases only the name. The ID and QKBEnum numbers stay valid.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				this._name = null;
 			}

@@ -400,7 +400,7 @@ internal partial class _Locale : ILocale
     return GetRecords ("definition", dt)[(int)index][2];
   }
 
-  private void rv()
+  private void Cleanup()
   {
     _body = new List<string[]>();
     _description = null;
@@ -422,7 +422,7 @@ internal partial class _Locale : ILocale
   internal unsafe df_session* H { get { df_session* handle = ((_Session)Session).H; GC.KeepAlive (this); return handle; } }
   protected virtual void Dispose ([MarshalAs (UnmanagedType.U1)] bool disposing)
   {
-    if (disposing) rv();
+    if (disposing) Cleanup();
   }
 
   public void Dispose()

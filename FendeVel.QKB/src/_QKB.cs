@@ -212,9 +212,9 @@ namespace FendeVel.QKB
 		/// Drops the locale cache and the category manager. Locale objects themselves are not
 		/// disposed here.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				this.ReleaseCollections();
 			}

@@ -127,9 +127,9 @@ namespace FendeVel.QKB
 		/// <summary>
 		/// Unloads only on explicit disposal; the finalizer path leaves the loaded state untouched.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				UnloadIfLoaded();
 			}

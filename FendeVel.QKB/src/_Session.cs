@@ -58,14 +58,14 @@ namespace FendeVel.QKB
 
 		private void Release()
 		{
-			pd();
+			Cleanup();
 		}
 
 		/// <summary>
 		/// Releases the object cache and the knowledge base view; the vault belongs to the
 		/// connection and stays.
 		/// </summary>
-		private void pd()
+		private void Cleanup()
 		{
 			if (_factory != null)
 				_factory.Dispose();
@@ -80,17 +80,17 @@ namespace FendeVel.QKB
 		internal unsafe BlueFusionSingleton* EngineSingleton => _singleton;
 
 		/// <summary>
-		/// Both the disposing and finalizing paths end up in pd(); only the route differs.
+		/// Both the disposing and finalizing paths end up in Cleanup(); only the route differs.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Release();
 				return;
 			}
-			pd();
+			Cleanup();
 		}
 
 		public void Dispose()

@@ -345,9 +345,9 @@ namespace FendeVel.QKB.Chopper
 		/// The fields are cleared first, and base.Dispose(true) still runs through the finally.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{
