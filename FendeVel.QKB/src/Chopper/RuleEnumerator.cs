@@ -43,15 +43,13 @@ namespace FendeVel.QKB.Chopper
 			// _index starts at -1, before the first rule. Example with three rules: calls move it
 			// to 0, 1, 2 and return true, then the fourth call moves it to 3 and returns false.
 			// Later calls stay false.
-			int i = (this._index);
-			uint count = (this._count);
-
 			// Empty set or last element reached?
-			if (i >= ((int)(count)))
+			if (this._index >= (int)this._count)
 				return false;
 
-			this._index = (i + 1);
-			return ((this._index) < ((int)(count)));
+			this._index++;
+			return this._index < (int)this._count;
+
 		}
 
 

@@ -47,12 +47,11 @@ namespace FendeVel.QKB.Grammar
 			if (_index >= (int)_count)
 				return false;
 
-			int cursor;
 			do
 			{
-				cursor = _index + 1;
-				_index = cursor;
-			} while (cursor < (int)_count && !_filter.Matches(_basis[cursor]));
+				_index++;
+			} while (_index < (int)_count && !_filter.Matches(_basis[_index]));
+
 
 			return _index < (int)_count;
 		}

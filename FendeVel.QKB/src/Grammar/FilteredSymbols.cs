@@ -69,23 +69,23 @@ namespace FendeVel.QKB.Grammar
             {
                 int i;
                 ISymbol result = null;
-                // num counts matches so far and starts at -1, so the first match is position 0.
-                // The loop stops as soon as num reaches index, leaving result on the wanted
+                // position counts matches so far and starts at -1, so the first match is at 0.
+                // The loop stops as soon as position reaches index, leaving result on the wanted
                 // symbol. Example: basis T, N, T, N with the nonterminal filter and index 1 stops
                 // at basis[3].
-                int num = -1;
+                int position = -1;
                 i = 0;
-                while (i < (int)_basis.Count && num < index)
+                while (i < (int)_basis.Count && position < index)
                 {
                     result = _basis[i];
                     if (_filter.Matches(result))
                     {
-                        num += 1;
+                        position += 1;
                     }
                     i += 1;
                 }
                 // Fewer than index + 1 matches in basis means the index is out of range.
-                if ((num < index))
+                if ((position < index))
                 {
                     throw (new IndexOutOfRangeException(("Invalid index: " + index)));
                 }
@@ -99,20 +99,20 @@ namespace FendeVel.QKB.Grammar
             get
             {
                 int i;
-                int num = 0;
+                int count = 0;
                 i = 0;
                 // Every call scans all of basis, so the cost grows with the size of basis, not of
                 // the filtered set.
                 while (i < (int)_basis.Count)
                 {
-                    ISymbol s0 = _basis[i];
-                    if (_filter.Matches(s0))
+                    ISymbol symbol = _basis[i];
+                    if (_filter.Matches(symbol))
                     {
-                        num += 1;
+                        count += 1;
                     }
                     i += 1;
                 }
-                return ((uint)(num));
+                return ((uint)(count));
             }
         }
         

@@ -23,8 +23,7 @@ namespace FendeVel.QKB.Grammar
 			// symbol must not be null. A _Symbol is terminal exactly when it has no rules, so a
 			// symbol passes this filter only after a rule has been added, and drops out again if
 			// all its rules are removed.
-			bool result = (!symbol.IsTerminal);
-			return result;
+			return !symbol.IsTerminal;
 		}
 
 

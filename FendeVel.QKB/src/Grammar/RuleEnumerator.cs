@@ -43,13 +43,11 @@ namespace FendeVel.QKB.Grammar
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool MoveNext()
 		{
-			var index = _index;
-			var count = _count;
-			if (index >= (int)count)
+			if (_index >= (int)_count)
 				return false;
-			int cursor = index + 1;
-			_index = cursor;
-			return cursor < (int)count;
+			_index++;
+			return _index < (int)_count;
+
 		}
 		internal RuleEnumerator(IRules rules)
 		{

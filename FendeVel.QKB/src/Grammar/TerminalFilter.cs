@@ -22,8 +22,7 @@ namespace FendeVel.QKB.Grammar
 		{
 			// symbol must not be null. For a _Symbol, IsTerminal is true while it has no rules, so
 			// a new symbol passes until its first rule is added.
-			bool result = (symbol.IsTerminal);
-			return result;
+			return symbol.IsTerminal;
 		}
 
 

@@ -34,8 +34,7 @@ namespace FendeVel.QKB.Grammar
 		/// <seealso cref="ISymbols.GetEnumerator()"/>
 		public virtual System.Collections.Generic.IEnumerator<ISymbol> GetEnumerator()
 		{
-			System.Collections.Generic.IEnumerator<ISymbol> result = this._syms.GetEnumerator();
-			return result;
+			return this._syms.GetEnumerator();
 		}
 		
 		/// <seealso cref="ISymbols.Count" />
@@ -43,8 +42,7 @@ namespace FendeVel.QKB.Grammar
 		{
 			get
 			{
-				int result = this._syms.Count;
-				return ((uint)(result));
+				return (uint)this._syms.Count;
 			}
 		}
 
@@ -70,8 +68,7 @@ namespace FendeVel.QKB.Grammar
 		{
 			get
 			{
-				ISymbol result = this._syms[index];
-				return result;
+				return this._syms[index];
 			}
 		}
 
@@ -110,14 +107,13 @@ namespace FendeVel.QKB.Grammar
 		/// </remarks>
 		internal _Rule(ISymbol parent, Priority prio, ISymbol firstSym)
 		{
-			this._syms = null;
 			this._priority = prio;
 			this._parent = parent;
 			
 			// Start it out small...
-			IList<ISymbol> syms = new List<ISymbol>(1);
-			this._syms = syms;
-			((System.Collections.Generic.ICollection<ISymbol>)syms).Add(firstSym);
+			this._syms = new List<ISymbol>(1);
+			this._syms.Add(firstSym);
+
 		}
 		
 		/// <summary>

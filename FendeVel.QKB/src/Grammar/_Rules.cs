@@ -32,8 +32,7 @@ namespace FendeVel.QKB.Grammar
 		{
 			get
 			{
-				int result = this._rules.Count;
-				return ((uint)(result));
+				return (uint)this._rules.Count;
 			}
 		}
 
@@ -54,8 +53,7 @@ namespace FendeVel.QKB.Grammar
 				if (((index < ((int)(this.Count)))
 					 && (index >= 0)))
 				{
-					IRule result = this._rules[index];
-					return result;
+					return this._rules[index];
 				}
 				else
 				{
@@ -101,11 +99,8 @@ namespace FendeVel.QKB.Grammar
 		internal _Rules(ISymbol parent)
 		{
 			this._parent = parent;
-			this._rules = null;
-			
-			IList<IRule> rules = new List<IRule>();
-			
-			this._rules = rules;
+			this._rules = new List<IRule>();
+
 		}
 		
 		/// <summary>

@@ -41,8 +41,7 @@ namespace FendeVel.QKB.Grammar
 			{
 				// Terminal means the symbol has no rules. Example: a new symbol has zero rules and
 				// is terminal; after one Rules.Add it is not.
-				bool result = (this._rules.Count == 0);
-				return result;
+				return this._rules.Count == 0;
 			}
 		}
 		
@@ -70,7 +69,7 @@ namespace FendeVel.QKB.Grammar
 		{
 			this._grammar = grammar;
 			this._category = category;
-			this._rules = null;
+
 			// The rules collection is made here with this symbol as parent. As a result, Rules is
 			// never null, and every rule added through it points back to this symbol.
 			this._rules = new _Rules(this);

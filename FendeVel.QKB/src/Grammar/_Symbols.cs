@@ -46,8 +46,7 @@ namespace FendeVel.QKB.Grammar
 				if (((index < ((int)(Count)))
 					 && (index >= 0)))
 				{
-					ISymbol result = _symbols[index];
-					return result;
+					return _symbols[index];
 				}
 				else
 				{
@@ -69,13 +68,12 @@ namespace FendeVel.QKB.Grammar
 			{
 				// Names go through the session's category table first. A name it does not know
 				// throws QKBException rather than returning null.
-				ICategory qkbc = ((_QKB)this._grammar.Session.QKB).Categories.Get(name);
-				if ((qkbc == null))
+				ICategory category = ((_QKB)this._grammar.Session.QKB).Categories.Get(name);
+				if ((category == null))
 				{
 					throw (new QKBException(("Unknown category: " + name)));
 				}
-				ISymbol result = this[qkbc];
-				return result;
+				return this[category];
 			}
 		}
 
@@ -88,8 +86,7 @@ namespace FendeVel.QKB.Grammar
 				{
 					Refresh();
 				}
-				int i = _symbols.Count;
-				return ((uint)(i));
+				return (uint)_symbols.Count;
 			}
 		}
 
@@ -139,8 +136,7 @@ namespace FendeVel.QKB.Grammar
 			{
 				Refresh();
 			}
-			bool result = _cache.ContainsKey(category);
-			return result;
+			return _cache.ContainsKey(category);
 		}
 		
 		/// <remarks>

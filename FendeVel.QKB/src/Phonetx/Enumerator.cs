@@ -45,8 +45,8 @@ namespace FendeVel.QKB.Phonetx
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool MoveNext()
 		{
-			var valid = _valid;
-			if (!valid)
+			if (!_valid)
+
 				throw new QKBException("Phonetx enumerator is invalid.");
 			if (_index >= (int)_count)
 				return false;

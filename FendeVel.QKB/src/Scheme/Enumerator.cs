@@ -61,21 +61,18 @@ namespace FendeVel.QKB.Scheme
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool MoveNext()
 		{
-			var valid = _valid;
-			if (!valid)
+			if (!_valid)
 				throw new QKBException("Scheme enumerator is invalid.");
 
-			var index = _index;
-			var count = _count;
 			// Past the end this returns false rather than throwing.
-			if (index >= count)
+			if (_index >= _count)
 				return false;
-			var cursor = index + 1;
-			_index = cursor;
+			_index++;
 			// The cached entry is cleared on every advance, so no entry from an earlier position
 			// is kept.
 			_curr = null;
-			return cursor <= count;
+			return _index <= _count;
+
 		}
 		/// <summary>
 		/// Gets an indication whether the enumerator is valid. <span class="keyword"><b><c>true</c></b></span> indicates that the enumerator is valid. <span class="keyword"><b><c>false</c></b></span> indicates that the enumerator is invalid.
