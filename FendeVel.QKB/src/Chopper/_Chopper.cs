@@ -243,16 +243,16 @@ namespace FendeVel.QKB.Chopper
 		/// </summary>
 		internal _Chopper(ISession session, string name, ILocale loc) : base(session, name, loc, LibraryType.Chopper)
 		{ 
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this._table = new _Table(this);
 				this._rules = new _Rules(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}

@@ -83,8 +83,7 @@ namespace FendeVel.QKB.Chopper
 					{
 						while (iter.MoveNext())
 						{
-							IRule rule = iter.Current;
-							rules.Add(rule);
+							rules.Add(iter.Current);
 						}
 					}
 				}
@@ -226,8 +225,7 @@ namespace FendeVel.QKB.Chopper
 					{
 						while (iter.MoveNext())
 						{
-							IRule rule0 = iter.Current;
-							rules.Add(rule0);
+							rules.Add(iter.Current);
 						}
 					}
 				}
@@ -240,14 +238,14 @@ namespace FendeVel.QKB.Chopper
 					{
 						while (iter.MoveNext())
 						{
-							IRule rule0 = iter.Current;
+							IRule existing = iter.Current;
 							// The new rule goes in just before the rule that currently sits at
 							// index. Example: A, B, C with index 1 gives A, rule, B, C.
 							if (i == index)
 							{
 								this.Add(rule);
 							}
-							this.Add(rule0);
+							this.Add(existing);
 							i = i + 1;
 						}
 					}
@@ -287,15 +285,14 @@ namespace FendeVel.QKB.Chopper
 					{
 						while (iter.MoveNext())
 						{
-							IRule rule = iter.Current;
-							rules.Add(rule);
+							rules.Add(iter.Current);
 						}
 					}
 				}
 
 				this.Clear();
 
-				IRule rc = null;
+				IRule removed = null;
 				i = 0;
 				if (0 < count) do
 				{
@@ -303,7 +300,7 @@ namespace FendeVel.QKB.Chopper
 					// Example: A, B, C with index 1 returns B and leaves A, C.
 					if (i == index)
 					{
-						rc = rules[i];
+						removed = rules[i];
 					}
 					else
 					{
@@ -315,7 +312,7 @@ namespace FendeVel.QKB.Chopper
 
 				this._rulesCache = null;
 
-				return rc;
+				return removed;
 			}
 			else
 			{
