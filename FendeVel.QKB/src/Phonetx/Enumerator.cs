@@ -61,8 +61,7 @@ namespace FendeVel.QKB.Phonetx
 		{
 			get
 			{
-				var valid = _valid;
-				if (!valid)
+				if (!_valid)
 					throw new QKBException("Phonetx enumerator is invalid.");
 				var value = _phonetx[_index];
 			#if !NET40

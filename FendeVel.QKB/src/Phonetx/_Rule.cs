@@ -28,15 +28,13 @@ namespace FendeVel.QKB.Phonetx
 			// rewind clear gives 1 | 4 = 5.
 			get
 			{
-				uint tmpFlags = 0;
-				// A plain assignment is enough here because tmpFlags is still zero; the later bits
-				// are OR-ed on top of it.
-				tmpFlags = ResetFlag?1u:0u;
+				uint flags = ResetFlag?1u:0u;
 				if (RewindFlag)
-		            tmpFlags |= 2;
+		            flags |= 2;
 		        if (IgnoreFlag)
-		            tmpFlags |= 4;
-		        return tmpFlags;
+		            flags |= 4;
+		        return flags;
+
 			}
 		}
 		
