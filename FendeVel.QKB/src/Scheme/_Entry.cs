@@ -77,10 +77,10 @@ namespace FendeVel.QKB.Scheme
         {
             get
             {
-                string tmpStandard = _standard;
-                string retStr = (_data + "^" + tmpStandard);
+                string id = _data + "^" + _standard;
                 GC.KeepAlive(this);
-                return retStr;
+                return id;
+
             }
         }
 

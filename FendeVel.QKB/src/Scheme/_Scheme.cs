@@ -38,14 +38,13 @@ namespace FendeVel.QKB.Scheme {
         IList<WeakReference> toBeCollected = new List<WeakReference>();
         IEnumerator<WeakReference> e = _enums.GetEnumerator();
         try { while (e.MoveNext()) {
-          WeakReference e2 = e.Current;
-          if (e2.Target == null)
-            toBeCollected.Add(e2);
+          WeakReference reference = e.Current;
+          if (reference.Target == null)
+            toBeCollected.Add(reference);
         }} finally { if (e != null) e.Dispose(); }
         IEnumerator<WeakReference> c = toBeCollected.GetEnumerator();
         try { while (c.MoveNext()) {
-          WeakReference ar = c.Current;
-          _enums.Remove(ar);
+          _enums.Remove(c.Current);
         }} finally { if (c != null) c.Dispose(); }
       }
       IEnumerator<IEntry> returnValue = new Enumerator(this);
@@ -64,18 +63,18 @@ namespace FendeVel.QKB.Scheme {
       get {
         // A new or unloaded scheme reports its locally held name; otherwise the name comes from
         // the locale's library info, and null becomes an empty string.
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name) ?? "";
       }
     }
     public override string Description {
       get {
-        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
+        string d = !New && IsLoaded()? Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
         return  d ?? "";
       }
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner) ?? "";
       }
     }
     
@@ -142,11 +141,10 @@ namespace FendeVel.QKB.Scheme {
           _refs.Remove(id);
         }
       }
-      IEntry rens = new _Entry(data, standard);
-      WeakReference wr = new WeakReference(rens);
-      _refs[id] = wr;
+      IEntry created = new _Entry(data, standard);
+      _refs[id] = new WeakReference(created);
       GC.KeepAlive(this);
-      return rens;
+      return created;
     }
     public virtual bool BatchMode {
       [return: MarshalAs(UnmanagedType.U1)]
@@ -164,7 +162,7 @@ namespace FendeVel.QKB.Scheme {
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool Has(string data) {
       // Has is true for any index other than -1.
-      return (IndexOf(data) == -1? (byte)(0): (byte)(1)) != (byte)(0);
+      return IndexOf(data) != -1;
     }
     public virtual string this[string abbr] {
       set {
@@ -306,14 +304,15 @@ namespace FendeVel.QKB.Scheme {
     private IList<WeakReference> _enums;
     
     private void InvalidateEnumerators() { 
-      IList<WeakReference> iers = _enums;
-      if (iers != null) {
-        IEnumerator<WeakReference> e = iers.GetEnumerator();
+      IList<WeakReference> enums = _enums;
+      if (enums != null) {
+        IEnumerator<WeakReference> e = enums.GetEnumerator();
         try { while (e.MoveNext()) {
           // Collected enumerators are skipped; live ones are told the scheme changed.
-          Enumerator ier = (Enumerator) e.Current.Target;
-          if (ier != null)
-            ier.Invalidate();
+          Enumerator enumerator = (Enumerator) e.Current.Target;
+          if (enumerator != null)
+            enumerator.Invalidate();
+
         }} finally { if (e != null) e.Dispose(); }
         GC.KeepAlive(this);
       }
