@@ -61,20 +61,20 @@ namespace FendeVel.QKB.Vocab {
     
     public override string FriendlyName {
       get {
-        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name as string) ?? "";
+        return (New || !IsLoaded()? _frName: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Name) ?? "";
       }
     }
     public override string Description {
       get {
         // A loaded, saved vocab reads its description from the locale's library info; a new or
         // unloaded vocab uses the local field, and null becomes an empty string.
-        string d = !New && IsLoaded()? (string)Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
+        string d = !New && IsLoaded()? Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Description: _description;
         return  d ?? "";
       }
     }
     public override string Owner {
       get {
-        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner as string) ?? "";
+        return (New || !IsLoaded()? _owner: Locale.QKB.GetAvailableLibraryInfoFor(Name, (LibraryType)Subtype)?.Owner) ?? "";
       }
     }
     
@@ -171,7 +171,6 @@ namespace FendeVel.QKB.Vocab {
   internal partial class _Categories: ICategories {
     internal _Categories(IVocab vocab) {
       _vocab = vocab;
-      _cats = null;
       // The category map starts empty, and the first access through the members below loads it
       // with Update.
       _cats = new Dictionary<string, ICategory>();
@@ -192,14 +191,13 @@ namespace FendeVel.QKB.Vocab {
         IList<WeakReference> toBeCollected = new List<WeakReference>();
         IEnumerator<WeakReference> e = _enums.GetEnumerator();
         try { while (e.MoveNext()) {
-          WeakReference e2 = e.Current;
-          if (e2.Target == null)
-            toBeCollected.Add(e2);
+          WeakReference reference = e.Current;
+          if (reference.Target == null)
+            toBeCollected.Add(reference);
         }} finally { if (e != null) e.Dispose(); }
         IEnumerator<WeakReference> c = toBeCollected.GetEnumerator();
         try { while (c.MoveNext()) {
-          WeakReference ar = c.Current;
-          _enums.Remove(ar);
+          _enums.Remove(c.Current);
         }} finally { if (c != null) c.Dispose(); }
       }
       // The returned enumerator runs over the live dictionary values, so adding a category
@@ -218,10 +216,10 @@ namespace FendeVel.QKB.Vocab {
     [IndexerName("Item")]
     public virtual ICategory this[string abbr] {
       get {
-        ICategory cat = null;
+        ICategory cat;
         if (_cats.Count == 0)
           Update();
-        cat = null;
+
         // A missing abbreviation throws instead of returning null.
         if (!_cats.TryGetValue(abbr, out cat))
           throw new QKBException("Category not found in vocab.");

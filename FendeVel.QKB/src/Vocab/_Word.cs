@@ -87,9 +87,8 @@ namespace FendeVel.QKB.Vocab
             // missing. This runs after the duplicate check, so a rejected category adds nothing.
             if (!_vocab.Words.Has(cat.Abbreviation))
                 _vocab.Words.Add(cat.Abbreviation);
-            IWordCategory retIWC;
-            retIWC = new _WordCategory(like, cat);
-            _cats.Add(retIWC);
+            _cats.Add(new _WordCategory(like, cat));
+
 
             // The listener is notified only after the list has changed.
             _listener.OnWordModified(this);
@@ -103,24 +102,24 @@ namespace FendeVel.QKB.Vocab
             EnsureCategories();
             // Get the word category
             Int32 catIndex;
-            IWordCategory tmpIWC = null;
+            IWordCategory found = null;
 
             for (catIndex = 0; catIndex < _cats.Count; catIndex++)
             {
                 // Stops at the first match. The check runs at the top of the next pass, so the
                 // loop goes one index past the match.
-                if (tmpIWC != null)
+                if (found != null)
                     break;
 
                 if (_cats[catIndex].Category == cat)
-                    tmpIWC = _cats[catIndex];
+                    found = _cats[catIndex];
             }
 
-            if (tmpIWC == null)
+            if (found == null)
                 throw new QKBException("Category not found in word.");
 
             // Remove the category
-            _cats.Remove(tmpIWC);
+            _cats.Remove(found);
 
             _listener.OnWordModified(this);
         }
@@ -179,10 +178,10 @@ namespace FendeVel.QKB.Vocab
             {
                 // The borrowed list is the same object, not a copy, so later changes through
                 // either word affect both.
-                IWord egg = _vocab.Words[_str];
-                if (egg == null)
+                IWord stored = _vocab.Words[_str];
+                if (stored == null)
                     throw new QKBException("Word does not exist in vocabulary.");
-                _cats = ((_Word)egg)._cats;
+                _cats = ((_Word)stored)._cats;
             }
         }
 

@@ -24,10 +24,7 @@ namespace FendeVel.QKB.Vocab
         internal _Words(IVocab vocab)
         {
             _vocab = vocab;
-            _refs = null;
             _numRefChecks = 0;
-            _toAdd = null;
-            _toRemove = null;
             _enums = null;
 
             _refs = new Dictionary<string, System.WeakReference>();
@@ -134,17 +131,15 @@ namespace FendeVel.QKB.Vocab
         {
             get 
             {
-                int tmp_wordAdj;
                 // Count is the backed count plus _wordAdj. For example, 10 backed words with 2
                 // adds and 3 removes give 10 + (2 - 3) = 9.
-                uint tmp_backedCount = this.GetBackedCount();
-                tmp_wordAdj = _wordAdj + (int)tmp_backedCount;
+                int count = _wordAdj + (int)this.GetBackedCount();
 
                 // Floored at zero so a negative total never wraps to a huge uint.
-                if (tmp_wordAdj < 0)
-                  tmp_wordAdj = 0;
+                if (count < 0)
+                  count = 0;
 
-                return (uint)(tmp_wordAdj);
+                return (uint)count;
             }
         } // Words::Count
 
@@ -168,12 +163,10 @@ namespace FendeVel.QKB.Vocab
                 throw new QKBException("Word already exists in vocabulary.");
             }
             
-            IWord retWord;
-
             IList<IWordCategory> cats = new List<IWordCategory>();
             // New words start with an empty, non-null category list, so EnsureCategories never
             // fetches for them.
-            retWord = new _Word(_vocab, this, str, cats);
+            IWord retWord = new _Word(_vocab, this, str, cats);
 
             _toAdd[str] = retWord;
             _wordAdj = _wordAdj + 1;
@@ -189,10 +182,9 @@ namespace FendeVel.QKB.Vocab
 
         public virtual Boolean Has(string str)
         {
-            Boolean tmpBool;
             // True exactly when the indexer returns a word for this name.
-            tmpBool = (this[str] != null);
-            return tmpBool;
+            return this[str] != null;
+
         }
 
         public virtual void Remove(string str)
