@@ -29,8 +29,6 @@ namespace FendeVel.QKB
 		internal QbjectFactory(ISession session)
 		{
 			this._session = session;
-			_repo = null;
-			
 			this._repo = new Dictionary<ILocale, Dictionary<QbjectType, Dictionary<QbjectSubtype, Dictionary<string, IQbject>>>>();
 		}
 		
@@ -50,11 +48,11 @@ namespace FendeVel.QKB
 				{
 					result = this.Make(locale, type, subtype, name);
 					
-					_Qbject erez = (_Qbject)result;
+					_Qbject qbject = (_Qbject)result;
 					
 					// An object that reports it cannot load is dropped and not cached, so a later
 					// call tries again.
-					if(!erez.CanLoad())
+					if(!qbject.CanLoad())
 					{
 						result = null;
 						GC.KeepAlive(this);
@@ -63,7 +61,7 @@ namespace FendeVel.QKB
 					
 					 // Load runs before the object is cached, so if Load throws, the cache never
 					 // holds a half-loaded object.
-					 erez.Load();
+					 qbject.Load();
 					
 					lookup[name] = result;
 				}
@@ -103,8 +101,6 @@ namespace FendeVel.QKB
 			IQbject result = null;
 			IDictionary<string, IQbject> lookup = Lookup(locale, type, subtype);
 			
-			result = null;
-			
 			if(lookup.TryGetValue(name, out result))
 			{
 				throw new QKBException("Object already exists!");
@@ -112,10 +108,10 @@ namespace FendeVel.QKB
 			
 			result = Make(locale, type, subtype, name);
 			
-			_Qbject erez = (_Qbject)result;
+			_Qbject qbject = (_Qbject)result;
 			
 			// Create runs before Add, so a failed Create leaves the name free to retry.
-			erez.Create();
+			qbject.Create();
 			
 			lookup.Add(name, result);
 			
@@ -130,17 +126,13 @@ namespace FendeVel.QKB
 		internal void Remove(ILocale locale, QbjectType type, QbjectSubtype subtype, string name)
 		{
 			IDictionary<string, IQbject> lookup = Lookup(locale, type, subtype);
-			IQbject erez = null;
-			erez = null;
-			
-			if(!(lookup.TryGetValue(name, out erez)))
+			IQbject qbject;
+			if(!(lookup.TryGetValue(name, out qbject)))
 			{
 				throw new QKBException("Object " + name + " does not already exist!");
 			}
 			
-			_Qbject mas = (_Qbject)erez;
-			
-			mas.Unload();
+			((_Qbject)qbject).Unload();
 			
 			if(!lookup.Remove(name))
 			{
@@ -157,17 +149,13 @@ namespace FendeVel.QKB
 		{
 			IDictionary<string, IQbject > lookup = Lookup(locale, type, subtype);
 			
-			IQbject erez = null;
-			erez = null;
-			
-			if(!(lookup.TryGetValue(name, out erez)))
+			IQbject qbject;
+			if(!(lookup.TryGetValue(name, out qbject)))
 			{
 				throw new QKBException("Object " + name + " does not already exist!");
 			}
 			
-			_Qbject mas = (_Qbject)erez;
-			
-			mas.Unload();
+			((_Qbject)qbject).Unload();
 			
 			if(!lookup.Remove(name))
 			{
@@ -183,34 +171,28 @@ namespace FendeVel.QKB
 		/// </summary>
 		protected Dictionary<string, IQbject> Lookup(ILocale locale, QbjectType type, QbjectSubtype subtype)
 		{	
-			Dictionary<QbjectSubtype, Dictionary<string, IQbject>> q2 = null;
-			Dictionary<QbjectType, Dictionary<QbjectSubtype, Dictionary<string, IQbject>>> q1;
+			Dictionary<QbjectSubtype, Dictionary<string, IQbject>> bySubtype = null;
+			Dictionary<QbjectType, Dictionary<QbjectSubtype, Dictionary<string, IQbject>>> byType = null;
 			Dictionary<string, IQbject> result = null;
 			
-			q1 = null;
-			
-			if(!(this._repo.TryGetValue(locale, out q1)))
+			if(!(this._repo.TryGetValue(locale, out byType)))
 			{
-				q1 = new Dictionary<QbjectType, Dictionary<QbjectSubtype, Dictionary<string, IQbject>>>();
-				this._repo[locale] = q1;
+				byType = new Dictionary<QbjectType, Dictionary<QbjectSubtype, Dictionary<string, IQbject>>>();
+				this._repo[locale] = byType;
 			}
 			
-			q2 = null;
-			
-			if(!(q1.TryGetValue(type, out q2)))
+			if(!(byType.TryGetValue(type, out bySubtype)))
 			{
-				q2 = new Dictionary<QbjectSubtype, Dictionary<string, IQbject>>();
-				q1[type] = q2;
+				bySubtype = new Dictionary<QbjectSubtype, Dictionary<string, IQbject>>();
+				byType[type] = bySubtype;
 			}
-			
-			result = null;
 			
 			// A datatype has no subtype; its objects are kept under one stand-in key.
 			QbjectSubtype key = subtype ?? NoSubtype.Key;
-			if(!(q2.TryGetValue(key, out result)))
+			if(!(bySubtype.TryGetValue(key, out result)))
 			{
 				result = new Dictionary<string, IQbject>();
-				q2[key] = result;
+				bySubtype[key] = result;
 			}
 			
 			GC.KeepAlive(this);

@@ -188,16 +188,14 @@ namespace FendeVel.QKB
 		/// </summary>
 		public virtual unsafe void Unlock()
 		{
-			uint inUseNow = this._lockRefs;
-			if((inUseNow == 0))
+			if(this._lockRefs == 0)
 			{
 				throw new QKBException("No lock references held.");
 			}
 			
-			uint lockCopy = this._lockRefs;
-			uint newValue = lockCopy - 1;
-			this._lockRefs = newValue;
-			if((newValue <= 0))
+			this._lockRefs = this._lockRefs - 1;
+			if(this._lockRefs == 0)
+
 			{
 				this._lock = null;
 			}

@@ -97,7 +97,6 @@ internal partial class _Locale : ILocale
       datatype = ((IDatatype)(factory.Get (locale, QbjectType.Datatype, null, name)));
       locale = locale.Parent;
     } while (inherit && (datatype == null) && (locale != null));
-    ;
     GC.KeepAlive (this);
     return datatype;
   }
@@ -147,7 +146,6 @@ internal partial class _Locale : ILocale
       definition = ((IDefinition)(factory.Get (locale, QbjectType.Definition, type, name)));
       locale = locale.Parent;
     } while (inherit && (definition == null) && (locale != null));
-    ;
     GC.KeepAlive (this);
     return definition;
   }
@@ -163,10 +161,10 @@ internal partial class _Locale : ILocale
     string name;
     uint i;
     IList<IDefinition> defs;
-    IDictionary<string, int> _names;
+    IDictionary<string, int> names;
     QbjectFactory factory = ((_Session)Session).Factory;
     IDefinition def;
-    _names = new Dictionary<string, int>();
+    names = new Dictionary<string, int>();
     defs = new List<IDefinition>();
     locale = this;
     do
@@ -181,18 +179,17 @@ internal partial class _Locale : ILocale
         do
         {
           name = ((_Locale)locale).GetDefinitionName (dt, i);
-          if (!_names.ContainsKey (name))
+          if (!names.ContainsKey (name))
           {
             def = ((IDefinition)(factory.Get (locale, QbjectType.Definition, dt, name)));
             // The factory result is added even if it is null, so callers may see null entries.
             defs.Add (def);
-            _names[name] = 1;
+            names[name] = 1;
           }
         } while ((++i) < count);
       }
       locale = locale.Parent;
     } while ((locale != null) && inherit);
-    ;
     GC.KeepAlive (this);
     return defs;
   }
@@ -275,7 +272,6 @@ internal partial class _Locale : ILocale
       library = ((ILibrary)(factory.Get (locale, QbjectType.Library, type, name)));
       locale = locale.Parent;
     } while (inherit && (library == null) && (locale != null));
-    ;
     GC.KeepAlive (this);
     return library;
   }
