@@ -16,7 +16,6 @@ namespace FendeVel.QKB
 		public Host(string hostname)
 		{
 			_hostname = hostname;
-			_connections = null;
 			_connections = new List<IConnection>();
 		}
 

@@ -63,8 +63,8 @@ namespace FendeVel.QKB
 		/// </summary>
 		public void OnChanged(object o, FileSystemEventArgs e)
 		{
-			bool enabled = _changedEventsEnabled;
-			if (enabled)
+			if (_changedEventsEnabled)
+
 			{
 				if (_monitor.IsBusy)
 				{

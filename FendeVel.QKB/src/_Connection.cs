@@ -43,8 +43,6 @@ namespace FendeVel.QKB
 		{
 			_host = host;
 			_address = address;
-			_sessions = null;
-			_vault = null;
 			_sessions = new List<ISession>();
 			_vault = new Vault(address);
 			_vault.ChangedEventsEnabled = true;

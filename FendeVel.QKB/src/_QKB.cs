@@ -23,10 +23,10 @@ namespace FendeVel.QKB
 		{
 			get
 			{
-				string foo = Config.Get(Config.Option.DefaultLocName);
+				string name = Config.Get(Config.Option.DefaultLocName);
 				
 				GC.KeepAlive(this);
-				return foo;
+				return name;
 			}
 			set
 			{
@@ -159,7 +159,7 @@ namespace FendeVel.QKB
 			
 			if(!load)
 			{
-				return (ILocale)null;
+				return null;
 			}
 			
 			// Created once per name and reused, so later calls return this same instance.
@@ -172,8 +172,8 @@ namespace FendeVel.QKB
 		
 		public virtual IList<ILibraryInfo> GetAvailableLibraryInfo(LibraryType type)
 		{	
-			// A null name and false pass through to the wider overload, which is not shown here.
-			return GetAvailableLibraryInfo((string)null, type, false);
+			// A null locale and false pass through to the wider overload.
+			return GetAvailableLibraryInfo(null, type, false);
 		}
 		
 		public virtual ISession Session
@@ -189,9 +189,7 @@ namespace FendeVel.QKB
 		internal _QKB(ISession session, Vault vault)
 		{
 			this._session = session;
-			this._locales = null;
 			this._vault = vault;
-			this._cats = null;
 			
 			this._locales = new Dictionary<string, ILocale>();
 			this._cats = new CategoryMgr(session);
