@@ -15,7 +15,6 @@ namespace FendeVel.QKB
         public CategoryMgr(ISession session)
         {
             _session = session;
-            _repo = null;
 
             _repo = new Dictionary<string, ICategory>( );
         }

@@ -34,8 +34,8 @@ namespace FendeVel.QKB
 		internal unsafe QKBException(int rc, string msg, sbyte* comment)
 		{
 			_comment = new String(comment);
-			QKBError[] errors = new[] {new QKBError(rc, msg)};
-			_errors = errors;
+			_errors = new[] {new QKBError(rc, msg)};
+
 		}
 
 		/// <summary>
